@@ -1,0 +1,12 @@
+namespace InterfacePlatineTerminal
+{
+    public interface ICommandSender
+    {
+        uint ModuleAddress { get; }
+
+        /// <summary>
+        /// The flag defaults to true, selecting the Obdario framing unless a caller passes false.
+        /// </summary>
+        void Send(byte[] payload, bool isObdarioProtocol = true);
+    }
+}
