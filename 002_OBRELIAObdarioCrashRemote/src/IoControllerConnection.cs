@@ -107,7 +107,7 @@ namespace OBRELIA.Obdario.CrashRemote
             Array.Copy(bdata, 0, passThruData, 3, bdata.Length);
 
             // Example: "GetInfo;" is 8 bytes, giving an 11-byte block and a length byte of 17.
-            var cmd = HybridProtocol.CreateCommand(MEKCommand.IF_Passthru, (byte)(6 + passThruData.Length), 0, passThruData);
+            var cmd = HybridProtocol.CreateCommand(MEKCommand.IfCommand, (byte)(6 + passThruData.Length), 0, passThruData);
 
             var response = SendRawCommand(cmd, !EchoExpected, false);
 
@@ -120,7 +120,7 @@ namespace OBRELIA.Obdario.CrashRemote
         {
             // Strips the 8-byte header and the final byte, so a detached reply must be at least 9
             // bytes long.
-            var data = ReadDetachedObdarioResponse(MEKCommand.DestReply);
+            var data = ReadDetachedObdarioResponse(MEKCommand.IfResponse);
             return Encoding.ASCII.GetString(data, 8, data.Length - 9);
         }
 

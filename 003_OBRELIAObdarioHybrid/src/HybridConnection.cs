@@ -1162,7 +1162,7 @@ namespace OBRELIA.Obdario.Hybrid
         {
             byte[] logContent = ReadEEPromData12Byte(cellNr);
 
-            return LogEntry.ParseFromEEPROM(logContent);
+            return LogEntry.ParseFromEEPROM(logContent, 0);
         }
 
         public MekmMasterEntry ReadMekmMaster()

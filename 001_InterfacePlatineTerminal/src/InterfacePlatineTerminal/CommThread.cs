@@ -234,7 +234,7 @@ namespace InterfacePlatineTerminal
             System.Array.Copy(message, body, requestLength - 1);
 
             /* Check checksum */
-            var checksum = ObdarioProtocol.Checksum(body, 1, requestLength - 2);
+            var checksum = HybridProtocol.Checksum(body, 1, requestLength - 2);
             var checksumValid = checksum == message[requestLength - 1];
 
             /* Report packet */

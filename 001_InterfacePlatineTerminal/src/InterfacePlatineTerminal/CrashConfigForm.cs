@@ -277,7 +277,7 @@ namespace InterfacePlatineTerminal
 				var command = (MEKCommand)e.Message[4];
 				switch (command)
 				{
-					case MEKCommand.HybridCommandReadBusyFlagReadDataResponse:
+					case MEKCommand.IfResponse:
 						byte status = e.Message[5];
 						if (status == 0)
 						{
@@ -382,7 +382,7 @@ namespace InterfacePlatineTerminal
 						}
 						break;
 
-					case MEKCommand.HybridCommandTableReadModuleAddressResponse:
+					case MEKCommand.GetModuleAddress:
 						// The Hybrid read runs as module address, then clock, then GetInfo, then
 						// ReadProfil. The address reply moves on only while that chain is running.
 						if (currentScript == RunningScript.ReadModuleAddressBeforeRead)
@@ -392,7 +392,7 @@ namespace InterfacePlatineTerminal
 						}
 						break;
 
-					case MEKCommand.HybridCommandReadClockResponse:
+					case MEKCommand.ReadClock:
 						var timeData = new byte[4];
 						// The time is four bytes starting at offset 6 of the clock response.
 						Array.Copy(e.Message, 6, timeData, 0, 4);
@@ -700,50 +700,50 @@ namespace InterfacePlatineTerminal
 						case "S":
 							// The cast keeps only the low byte, so "1FF" reads as FF.
 							var sFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkSumActive.Checked = (sFlags & ChannelFlags.ACTIVE) > 0;
-							chkSumAndMic.Checked = (sFlags & ChannelFlags.AND_MIC) > 0;
-							chkSumAndVib.Checked = (sFlags & ChannelFlags.AND_VIB) > 0;
-							radSumMaxTeach.Checked = (sFlags & ChannelFlags.LEARN_CHANGE_PEAK) > 0;
-							radSumITeach.Checked = (sFlags & ChannelFlags.LEARN_CHANGE_PEAK) == 0;
+							chkSumActive.Checked = (sFlags & ChannelFlags.Active) > 0;
+							chkSumAndMic.Checked = (sFlags & ChannelFlags.AndMic) > 0;
+							chkSumAndVib.Checked = (sFlags & ChannelFlags.AndVib) > 0;
+							radSumMaxTeach.Checked = (sFlags & ChannelFlags.MaxTeach) > 0;
+							radSumITeach.Checked = (sFlags & ChannelFlags.MaxTeach) == 0;
 							break;
 						case "X":
 							var xFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkXActive.Checked = (xFlags & ChannelFlags.ACTIVE) > 0;
-							chkXAndMic.Checked = (xFlags & ChannelFlags.AND_MIC) > 0;
-							chkXAndVib.Checked = (xFlags & ChannelFlags.AND_VIB) > 0;
-							chkAddXToSum.Checked = (xFlags & ChannelFlags.ADD_TO_Q) > 0;
-							chkAddXToMax.Checked = (xFlags & ChannelFlags.ADD_TO_P) > 0;
-							radXMaxTeach.Checked = (xFlags & ChannelFlags.LEARN_CHANGE_PEAK) > 0;
-							radXITeach.Checked = (xFlags & ChannelFlags.LEARN_CHANGE_PEAK) == 0;
+							chkXActive.Checked = (xFlags & ChannelFlags.Active) > 0;
+							chkXAndMic.Checked = (xFlags & ChannelFlags.AndMic) > 0;
+							chkXAndVib.Checked = (xFlags & ChannelFlags.AndVib) > 0;
+							chkAddXToSum.Checked = (xFlags & ChannelFlags.AddToSum) > 0;
+							chkAddXToMax.Checked = (xFlags & ChannelFlags.ForMaxTeach) > 0;
+							radXMaxTeach.Checked = (xFlags & ChannelFlags.MaxTeach) > 0;
+							radXITeach.Checked = (xFlags & ChannelFlags.MaxTeach) == 0;
 							break;
 						case "Y":
 							var yFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkYActive.Checked = (yFlags & ChannelFlags.ACTIVE) > 0;
-							chkYAndMic.Checked = (yFlags & ChannelFlags.AND_MIC) > 0;
-							chkYAndVib.Checked = (yFlags & ChannelFlags.AND_VIB) > 0;
-							chkAddYToSum.Checked = (yFlags & ChannelFlags.ADD_TO_Q) > 0;
-							chkAddYToMax.Checked = (yFlags & ChannelFlags.ADD_TO_P) > 0;
-							radYMaxTeach.Checked = (yFlags & ChannelFlags.LEARN_CHANGE_PEAK) > 0;
-							radYITeach.Checked = (yFlags & ChannelFlags.LEARN_CHANGE_PEAK) == 0;
+							chkYActive.Checked = (yFlags & ChannelFlags.Active) > 0;
+							chkYAndMic.Checked = (yFlags & ChannelFlags.AndMic) > 0;
+							chkYAndVib.Checked = (yFlags & ChannelFlags.AndVib) > 0;
+							chkAddYToSum.Checked = (yFlags & ChannelFlags.AddToSum) > 0;
+							chkAddYToMax.Checked = (yFlags & ChannelFlags.ForMaxTeach) > 0;
+							radYMaxTeach.Checked = (yFlags & ChannelFlags.MaxTeach) > 0;
+							radYITeach.Checked = (yFlags & ChannelFlags.MaxTeach) == 0;
 							break;
 						case "Z":
 							var zFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkZActive.Checked = (zFlags & ChannelFlags.ACTIVE) > 0;
-							chkZAndMic.Checked = (zFlags & ChannelFlags.AND_MIC) > 0;
-							chkZAndVib.Checked = (zFlags & ChannelFlags.AND_VIB) > 0;
-							chkAddZToSum.Checked = (zFlags & ChannelFlags.ADD_TO_Q) > 0;
-							chkAddZToMax.Checked = (zFlags & ChannelFlags.ADD_TO_P) > 0;
-							radZMaxTeach.Checked = (zFlags & ChannelFlags.LEARN_CHANGE_PEAK) > 0;
-							radZITeach.Checked = (zFlags & ChannelFlags.LEARN_CHANGE_PEAK) == 0;
+							chkZActive.Checked = (zFlags & ChannelFlags.Active) > 0;
+							chkZAndMic.Checked = (zFlags & ChannelFlags.AndMic) > 0;
+							chkZAndVib.Checked = (zFlags & ChannelFlags.AndVib) > 0;
+							chkAddZToSum.Checked = (zFlags & ChannelFlags.AddToSum) > 0;
+							chkAddZToMax.Checked = (zFlags & ChannelFlags.ForMaxTeach) > 0;
+							radZMaxTeach.Checked = (zFlags & ChannelFlags.MaxTeach) > 0;
+							radZITeach.Checked = (zFlags & ChannelFlags.MaxTeach) == 0;
 							break;
 						case "M":
 							var mFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkMicActive.Checked = (mFlags & ChannelFlags.ACTIVE) > 0;
-							chkMicAndVib.Checked = (mFlags & ChannelFlags.AND_VIB) > 0;
+							chkMicActive.Checked = (mFlags & ChannelFlags.Active) > 0;
+							chkMicAndVib.Checked = (mFlags & ChannelFlags.AndVib) > 0;
 							break;
 						case "V":
 							var vFlags = (ChannelFlags)(byte)int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-							chkVibActive.Checked = (vFlags & ChannelFlags.ACTIVE) > 0;
+							chkVibActive.Checked = (vFlags & ChannelFlags.Active) > 0;
 							break;
 						case "C1":
 							// Class offsets must lie in -100..9999, the range of the NumericUpDown
@@ -911,66 +911,66 @@ namespace InterfacePlatineTerminal
 			var sFlags = (ChannelFlags)0;
 			if (chkSumActive.Checked)
 			{
-				sFlags |= ChannelFlags.ACTIVE;
-				if (chkSumAndMic.Checked) sFlags |= ChannelFlags.AND_MIC;
-				if (chkSumAndVib.Checked) sFlags |= ChannelFlags.AND_VIB;
-				if (radSumMaxTeach.Checked) sFlags |= ChannelFlags.LEARN_CHANGE_PEAK;
+				sFlags |= ChannelFlags.Active;
+				if (chkSumAndMic.Checked) sFlags |= ChannelFlags.AndMic;
+				if (chkSumAndVib.Checked) sFlags |= ChannelFlags.AndVib;
+				if (radSumMaxTeach.Checked) sFlags |= ChannelFlags.MaxTeach;
 			}
 
 			var xFlags = (ChannelFlags)0;
 			if (chkXActive.Checked)
 			{
-				xFlags |= ChannelFlags.ACTIVE;
-				if (chkXAndMic.Checked) xFlags |= ChannelFlags.AND_MIC;
-				if (chkXAndVib.Checked) xFlags |= ChannelFlags.AND_VIB;
-				if (radXMaxTeach.Checked) xFlags |= ChannelFlags.LEARN_CHANGE_PEAK;
+				xFlags |= ChannelFlags.Active;
+				if (chkXAndMic.Checked) xFlags |= ChannelFlags.AndMic;
+				if (chkXAndVib.Checked) xFlags |= ChannelFlags.AndVib;
+				if (radXMaxTeach.Checked) xFlags |= ChannelFlags.MaxTeach;
 			}
-			if (chkAddXToSum.Checked) xFlags |= ChannelFlags.ADD_TO_Q;
-			if (chkAddXToMax.Checked) xFlags |= ChannelFlags.ADD_TO_P;
+			if (chkAddXToSum.Checked) xFlags |= ChannelFlags.AddToSum;
+			if (chkAddXToMax.Checked) xFlags |= ChannelFlags.ForMaxTeach;
 
 			var yFlags = (ChannelFlags)0;
 			if (chkYActive.Checked)
 			{
-				yFlags |= ChannelFlags.ACTIVE;
-				if (chkYAndMic.Checked) yFlags |= ChannelFlags.AND_MIC;
-				if (chkYAndVib.Checked) yFlags |= ChannelFlags.AND_VIB;
-				if (radYMaxTeach.Checked) yFlags |= ChannelFlags.LEARN_CHANGE_PEAK;
+				yFlags |= ChannelFlags.Active;
+				if (chkYAndMic.Checked) yFlags |= ChannelFlags.AndMic;
+				if (chkYAndVib.Checked) yFlags |= ChannelFlags.AndVib;
+				if (radYMaxTeach.Checked) yFlags |= ChannelFlags.MaxTeach;
 			}
-			if (chkAddYToSum.Checked) yFlags |= ChannelFlags.ADD_TO_Q;
-			if (chkAddYToMax.Checked) yFlags |= ChannelFlags.ADD_TO_P;
+			if (chkAddYToSum.Checked) yFlags |= ChannelFlags.AddToSum;
+			if (chkAddYToMax.Checked) yFlags |= ChannelFlags.ForMaxTeach;
 
 			var zFlags = (ChannelFlags)0;
 			if (chkZActive.Checked)
 			{
-				zFlags |= ChannelFlags.ACTIVE;
-				if (chkZAndMic.Checked) zFlags |= ChannelFlags.AND_MIC;
-				if (chkZAndVib.Checked) zFlags |= ChannelFlags.AND_VIB;
-				if (radZMaxTeach.Checked) zFlags |= ChannelFlags.LEARN_CHANGE_PEAK;
+				zFlags |= ChannelFlags.Active;
+				if (chkZAndMic.Checked) zFlags |= ChannelFlags.AndMic;
+				if (chkZAndVib.Checked) zFlags |= ChannelFlags.AndVib;
+				if (radZMaxTeach.Checked) zFlags |= ChannelFlags.MaxTeach;
 			}
-			if (chkAddZToSum.Checked) zFlags |= ChannelFlags.ADD_TO_Q;
-			if (chkAddZToMax.Checked) zFlags |= ChannelFlags.ADD_TO_P;
+			if (chkAddZToSum.Checked) zFlags |= ChannelFlags.AddToSum;
+			if (chkAddZToMax.Checked) zFlags |= ChannelFlags.ForMaxTeach;
 
 			var mFlags = (ChannelFlags)0;
 			// Any channel ANDed with Mic sends Mic as ACTIVE|AND_MIC and ignores Mic's own Vib
 			// box. Mic's AND_VIB alone does not force Vib on.
 			if (chkSumAndMic.Checked || chkXAndMic.Checked || chkYAndMic.Checked || chkZAndMic.Checked)
 			{
-				mFlags |= ChannelFlags.ACTIVE | ChannelFlags.AND_MIC;
+				mFlags |= ChannelFlags.Active | ChannelFlags.AndMic;
 			}
 			else if (chkMicActive.Checked)
 			{
-				mFlags |= ChannelFlags.ACTIVE;
-				if (chkMicAndVib.Checked) mFlags |= ChannelFlags.AND_VIB;
+				mFlags |= ChannelFlags.Active;
+				if (chkMicAndVib.Checked) mFlags |= ChannelFlags.AndVib;
 			}
 
 			var vFlags = (ChannelFlags)0;
 			if (chkSumAndVib.Checked || chkXAndVib.Checked || chkYAndVib.Checked || chkZAndVib.Checked)
 			{
-				vFlags |= ChannelFlags.ACTIVE | ChannelFlags.AND_VIB;
+				vFlags |= ChannelFlags.Active | ChannelFlags.AndVib;
 			}
 			else if (chkVibActive.Checked)
 			{
-				vFlags |= ChannelFlags.ACTIVE;
+				vFlags |= ChannelFlags.Active;
 			}
 
 			// A channel with no crash-from button checked is sent as 0.
@@ -1203,7 +1203,7 @@ namespace InterfacePlatineTerminal
 		private void cmdSendText_Click(object sender, EventArgs e)
 		{
 			string cmdStr = BuildTeachText();
-			var bytes = Cs3Protocol.CreateIfPayload(IfEndpoints.Platine, (byte)ASICommand.BeschreibungsString, cmdStr);
+			var bytes = Cs3Protocol.CreateIfPayload(IfEndpoints.Cs3, (byte)ASICommand.BeschreibungsString, cmdStr);
 			SendCs3Command(cmdStr);
 		}
 
@@ -1214,7 +1214,7 @@ namespace InterfacePlatineTerminal
 		void SendCs3Command(string commandStr)
 		{
 			CommandSender.Send(Cs3Protocol.CreateIfCommand(CommandSender.ModuleAddress, 
-				IfEndpoints.Platine, 
+				IfEndpoints.Cs3, 
 				(byte)ASICommand.BeschreibungsString, 
 				commandStr), 
 				true);

@@ -212,7 +212,7 @@ namespace InterfacePlatineTerminal
                 var cmd = (MEKCommand)e.Message[4];
                 switch (cmd)
                 {
-                    case MEKCommand.CS3GetModuleAddressResponse:
+                    case MEKCommand.GetModuleAddress:
                         // Bytes 6 and 7 give the address as four hex digits, high byte first, for
                         // example 0x12 0x34 gives "1234".
                         cmdDesc = string.Format("{0:X2}{1:X2}", e.Message[6], e.Message[7]);
@@ -226,7 +226,7 @@ namespace InterfacePlatineTerminal
                             txtModuleAddress.ExecuteThreadSafe(action);
                         }
                         break;
-                    case MEKCommand.ReadModuleStatus:
+                    case MEKCommand.GetModuleStatus:
                         var stat = new ModuleStatus(e.Message[6]);
                         cmdDesc = string.Format("0x{0:X2}: {1}", (byte)stat.RawStatus, stat.ToString());
                         if (e.ChecksumValid) {
@@ -236,7 +236,7 @@ namespace InterfacePlatineTerminal
                             txtHybridStatus.ExecuteThreadSafe(action);
                         }
                         break;
-                    case MEKCommand.ReadClockResponse:
+                    case MEKCommand.ReadClock:
                         var tba = new byte[4];
                         Array.Copy(e.Message, 6, tba, 0, 4);
                         var time = MEKConverter.ParseEKMTime(tba, 0);
@@ -260,7 +260,7 @@ namespace InterfacePlatineTerminal
                             txtAccStatus.ExecuteThreadSafe(action);
                         }
                         break;
-                    case MEKCommand.ReadEEPromData7ByteResponse:
+                    case MEKCommand.ReadEEProm7Byte:
                         cmdDesc = sb.ToString();
                         // Bytes 5 and 6 both zero are taken as a valid crash record; the seven
                         // bytes from offset 8 are then handed to the waiting clear-crash thread
@@ -382,7 +382,7 @@ namespace InterfacePlatineTerminal
         /// <summary>
         /// Without an open CommThread nothing is sent; the attempt is only logged.
         /// </summary>
-        public void Send(byte[] command)
+        public void Send(byte[] command, bool isObdarioProtocol = true)
         {
             if (commThread != null)
             {
@@ -487,7 +487,7 @@ namespace InterfacePlatineTerminal
             // Cleared before sending so that a stale address is not shown if no reply arrives; the
             // keep-alive timer also runs through this handler every 5000 ms.
             txtModuleAddress.Text = "0000"; // Set back to empty address
-            var command = HybridProtocol.CreateCommand(MEKCommand.CS3GetModuleAddress, (byte)CsCode.AddressInformation, 0u, null);
+            var command = HybridProtocol.BuildGetModuleAddressCommand();
             Send(command);
         }
 
@@ -505,7 +505,7 @@ namespace InterfacePlatineTerminal
 
         private void cmdSendIfCommand_Click(object sender, EventArgs e)
         {
-            Send(Cs3Protocol.CreateIfCommand(ModuleAddress, IfEndpoints.IoController, 1, cboCustomCommand.Text));
+            Send(Cs3Protocol.CreateIfCommand(ModuleAddress, IfEndpoints.Cs3, 1, cboCustomCommand.Text));
         }
 
         private void cmdCsConfig_Click(object sender, EventArgs e)
@@ -561,7 +561,7 @@ namespace InterfacePlatineTerminal
         private void cmdGetHybridStatus_Click(object sender, EventArgs e)
         {
             txtHybridStatus.Text = string.Empty;
-            Send(HybridProtocol.BuildGetStatusCommand(ModuleAddress, (byte)CsCode.AddressInformation));
+            Send(HybridProtocol.BuildGetStatusCommand(ModuleAddress));
         }
 
         private void cmdClearCrash_Click(object sender, EventArgs e)

@@ -10,7 +10,7 @@ namespace InterfacePlatineTerminal
 {
     public partial class StressTestForm : Form
     {
-        public OBRELIA.Obdario.ConfigTool.CrashRemote.MainForm MainForm { get; set; }        
+        public ICommandSender MainForm { get; set; }        
 
         public enum TestMode
         {

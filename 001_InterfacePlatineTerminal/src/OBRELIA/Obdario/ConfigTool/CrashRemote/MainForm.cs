@@ -226,7 +226,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             var cmd = (MEKCommand) e.Message[4];
             switch (cmd)
             {
-                case MEKCommand.GET_MEK_ADDRESS:
+                case MEKCommand.GetModuleAddress:
                     // Bytes 6 and 7 become four hex digits. For example, 0x12 0x34 gives "1234",
                     // which ModuleAddress parses back as 0x1234 (4660).
                     cmdDesc = string.Format("{0:X2}{1:X2}", e.Message[6], e.Message[7]);
@@ -238,7 +238,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                             txtModuleAddress.Text = cmdDesc;
                         });
                     break;
-                case MEKCommand.HYBRID_STATUS:
+                case MEKCommand.GetModuleStatus:
                     var status = new ModuleStatus(e.Message[6]);
                     cmdDesc = string.Format("0x{0:X2}: {1}", (byte)status.RawStatus, status);
                     if (e.ChecksumValid)
@@ -247,7 +247,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                             txtHybridStatus.Text = cmdDesc;
                         });
                     break;
-                case MEKCommand.HYBRID_READ_CLOCK:
+                case MEKCommand.ReadClock:
                     var data = new byte[4];
                     // The clock value is the four bytes at offsets 6 to 9.
                     Array.Copy(e.Message, 6, data, 0, 4);
@@ -262,7 +262,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                             txtHybridClock.Text = cmdDesc;
                         });
                     break;
-                case MEKCommand.COMMAND_VIA_ACC:
+                case MEKCommand.AccCommand:
                     cmdDesc = AccStatusToString(e.Message);
                     if (e.ChecksumValid)
                         txtAccStatus.ExecuteThreadSafe(() =>
@@ -270,7 +270,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                             txtAccStatus.Text = cmdDesc;
                         });
                     break;
-                case MEKCommand.HYBRID_READ_EEPROM:
+                case MEKCommand.ReadEEProm7Byte:
                     cmdDesc = sb.ToString();
                     // The seven bytes at offsets 8 to 14 are kept. The reply must therefore be at
                     // least 15 bytes long.
@@ -280,10 +280,10 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                         Array.Copy(e.Message, 8, _deleteCrashTransponder, 0, 7);
                     }
                     break;
-                case MEKCommand.IF_COMMAND:
+                case MEKCommand.IfCommand:
                     cmdDesc = IfCommandResponseToString(e.Message);
                     break;
-                case MEKCommand.IF_RESPONSE:
+                case MEKCommand.IfResponse:
                     cmdDesc = IfResponseToString(e.Message);
                     break;
                 default:
@@ -402,7 +402,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                     descr = string.Empty;
                 }
                 // Interface commands are logged as decoded endpoints and text instead of hex.
-                if (cmd==MEKCommand.IF_COMMAND)
+                if (cmd==MEKCommand.IfCommand)
                 {
                     descr += IfCommandToString(command);
                 }
@@ -508,7 +508,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             // The box reads "0000" until a valid address reply arrives. Commands sent in between
             // use address 0.
             txtModuleAddress.Text = "0000";
-            byte[] command = ObdarioProtocol.CreateCommand(MEKCommand.GET_MEK_ADDRESS, (byte) IoAssignment.Add3AndHybrid);
+            byte[] command = HybridProtocol.BuildGetModuleAddressCommand();
             Send(command);
         }
 
@@ -537,7 +537,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 
         private void cmdSendIfCommand_Click(object sender, EventArgs e)
         {
-            byte[] rawCommand = Cs3Protocol.CreateIfCommand(ModuleAddress, IfEndpoints.CR, 0x01, cboCustomIfCommand.Text);
+            byte[] rawCommand = Cs3Protocol.CreateIfCommand(ModuleAddress, IfEndpoints.Cs3, 0x01, cboCustomIfCommand.Text);
             Send(rawCommand);
         }
 
@@ -606,7 +606,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
         private void cmdGetHybridStatus_Click(object sender, EventArgs e)
         {
             txtHybridStatus.Text = string.Empty;
-            byte[] command = HybridProtocol.BuildGetStatusCommand(ModuleAddress, (byte)IoAssignment.Add3AndHybrid);
+            byte[] command = HybridProtocol.BuildGetStatusCommand(ModuleAddress);
             Send(command);
         }
 
