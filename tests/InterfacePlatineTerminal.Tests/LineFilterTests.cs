@@ -39,5 +39,26 @@ namespace InterfacePlatineTerminal.Tests
             filter.Entries[1].IsEnabled = false;
             Assert.True(filter.Allows(AddressReply));
         }
+
+        [Fact]
+        public void ExportedRulesImportWithTheirExpansionAndFlags()
+        {
+            var filter = new LineFilter();
+            filter.Add("2A??00", true);
+            filter.Add("7A", false);
+            filter.Entries[1].IsEnabled = false;
+            var file = System.IO.Path.GetTempFileName();
+            filter.SaveToFile(file);
+
+            var imported = new LineFilter();
+            imported.Add("C2", true);
+            imported.LoadFromFile(file);
+            Assert.Equal(2, imported.Entries.Count);
+            Assert.Equal(filter.Entries[0].ExpressionForCsv, imported.Entries[0].ExpressionForCsv);
+            Assert.False(imported.Entries[1].IsAllow);
+            Assert.False(imported.Entries[1].IsEnabled);
+            Assert.True(imported.Allows(AddressReply));
+            Assert.False(imported.Allows(ClockReply));
+        }
     }
 }

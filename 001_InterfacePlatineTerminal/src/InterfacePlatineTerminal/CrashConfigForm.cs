@@ -397,14 +397,14 @@ namespace InterfacePlatineTerminal
 						// The time is four bytes starting at offset 6 of the clock response.
 						Array.Copy(e.Message, 6, timeData, 0, 4);
 
-						Invoke((MethodInvoker)(() =>
+						txtHybridTime.ExecuteThreadSafe(() =>
 						{
 							var time = MEKConverter.ParseEKMTime(timeData, 0);
 							if (time != null)
 								txtHybridTime.Text = time.ToString();
 							else
 								txtHybridTime.Text = "Parse error";
-						}));
+						});
 
 						if (currentScript == RunningScript.ReadClockBeforeRead)
 						{

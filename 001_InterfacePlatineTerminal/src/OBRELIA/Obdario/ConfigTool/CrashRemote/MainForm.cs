@@ -263,6 +263,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                         });
                     break;
                 case MEKCommand.AccCommand:
+                case MEKCommand.AccStatus:
                     cmdDesc = AccStatusToString(e.Message);
                     if (e.ChecksumValid)
                         txtAccStatus.ExecuteThreadSafe(() =>
