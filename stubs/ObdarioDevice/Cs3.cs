@@ -62,12 +62,14 @@ namespace ObdarioDevice
         }
 
         /// <summary>
-        /// "name:value;" pairs; a value runs to the next ';', so it may hold ':'.
+        /// The "name:value;" pairs behind a command's name, as in "SetProfil:P:2;"; a value runs
+        /// to the next ';', so it may hold ':'.
         /// </summary>
-        static Dictionary<string, string> Fields(string text)
+        static Dictionary<string, string> Fields(string command)
         {
             var fields = new Dictionary<string, string>();
-            foreach (var part in text.Split(';'))
+            int name = command.IndexOfAny(new[] { ':', ';' });
+            foreach (var part in command.Substring(name + 1).Split(';'))
             {
                 int colon = part.IndexOf(':');
                 if (colon > 0 && !fields.ContainsKey(part.Substring(0, colon)))

@@ -2,6 +2,7 @@
 // a CS-III crash remote behind it. It is not the device's firmware; it answers the framed byte
 // protocol over TCP from its own state, so that the terminal and the libraries can be run here.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
@@ -45,6 +46,7 @@ namespace ObdarioDevice
     {
         readonly Device device;
         readonly TcpListener listener;
+        readonly List<TcpClient> clients = new List<TcpClient>();
 
         public Server(Device device, int port)
         {
@@ -59,9 +61,14 @@ namespace ObdarioDevice
             new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// Stops listening and drops the connected clients, as a module that is switched off.
+        /// </summary>
         public void Stop()
         {
             listener.Stop();
+            lock (clients)
+                clients.ForEach(c => c.Close());
         }
 
         void AcceptLoop()
@@ -72,6 +79,8 @@ namespace ObdarioDevice
                 {
                     var client = listener.AcceptTcpClient();
                     client.NoDelay = true;
+                    lock (clients)
+                        clients.Add(client);
                     new Thread(() => device.Serve(client)) { IsBackground = true }.Start();
                 }
             }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ObdarioDevice;
@@ -29,16 +32,60 @@ namespace InterfacePlatineTerminal.Tests
 
     /// <summary>
     /// The terminal window as Program.Main opens it, shown on the test's thread, which pumps
-    /// its messages while a test waits.
+    /// its messages while a test waits. Message boxes are noted and answered with Answer; a
+    /// file dialog handed to ChooseFile is answered with its file.
     /// </summary>
     sealed class Terminal : IDisposable
     {
+        const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
         public readonly OBRELIA.Obdario.ConfigTool.CrashRemote.MainForm Form = new OBRELIA.Obdario.ConfigTool.CrashRemote.MainForm();
+        public readonly List<string> Messages = new List<string>();
+        public DialogResult Answer = DialogResult.Yes;
+        readonly List<FileDialog> fileDialogs = new List<FileDialog>();
+        readonly System.Windows.Forms.Timer dialogs = new System.Windows.Forms.Timer { Interval = 100 };
 
         public Terminal()
         {
             Form.Show();
             Get<TextBox>("txtHostname").Text = "127.0.0.1";
+            dialogs.Tick += AnswerDialogs;
+            dialogs.Start();
+        }
+
+        void AnswerDialogs(object sender, EventArgs e)
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                Messages.Add((string)form.GetType().GetField("msgbox_text", Private).GetValue(form));
+                form.DialogResult = Answer;
+            }
+            foreach (var dialog in fileDialogs.ToList())
+            {
+                var button = (Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog);
+                if (button.FindForm() != null && button.FindForm().Visible)
+                {
+                    fileDialogs.Remove(dialog);
+                    button.PerformClick();
+                }
+            }
+        }
+
+        public void ChooseFile(FileDialog dialog, string fileName)
+        {
+            dialog.InitialDirectory = System.IO.Path.GetDirectoryName(fileName);
+            dialog.FileName = fileName;
+            fileDialogs.Add(dialog);
+        }
+
+        public CrashConfigForm OpenCsWindow()
+        {
+            Click("cmdCsConfig");
+            return Field<CrashConfigForm>(Form, "_crashConfigForm");
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
         }
 
         public T Get<T>(string name) where T : Control
@@ -74,12 +121,14 @@ namespace InterfacePlatineTerminal.Tests
 
         public void Dispose()
         {
+            dialogs.Stop();
             if (Get<Button>("cmdOpenClose").Text == "Close")
             {
                 Click("cmdOpenClose");
                 WaitFor(() => Get<Button>("cmdOpenClose").Text == "Open");
             }
             Form.Close();
+            Field<CrashConfigForm>(Form, "_crashConfigForm").Dispose();
             Form.Dispose();
         }
     }

@@ -155,7 +155,7 @@ namespace InterfacePlatineTerminal.Tests
             {
                 terminal.Open();
                 terminal.Click("cmdEditFilter");
-                var filterForm = Application.OpenForms["DisplayFilterEditForm"];
+                var filterForm = Terminal.Field<Form>(terminal.Form, "_displayFilterEditForm");
                 FormTests.Find<TextBox>(filterForm, "txtPrefix").Text = "2A07????7A";
                 FormTests.Find<ComboBox>(filterForm, "cboAction").SelectedItem = "Exclude";
                 FormTests.Find<Button>(filterForm, "cmdAdd").PerformClick();
