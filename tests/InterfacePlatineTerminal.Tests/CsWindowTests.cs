@@ -33,15 +33,6 @@ namespace InterfacePlatineTerminal.Tests
             button.PerformClick();
         }
 
-        /// <summary>
-        /// A file in a new, empty folder, so that the file dialog has nothing else to show.
-        /// </summary>
-        static string NewFile(string name)
-        {
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-            return Path.Combine(folder.FullName, name);
-        }
-
         static TestDevice DeviceWithProfile()
         {
             var device = new TestDevice();
@@ -235,7 +226,7 @@ namespace InterfacePlatineTerminal.Tests
                 terminal.Click("cmdSendIfCommand");
                 Assert.True(Terminal.WaitFor(() => list.Items.Count == 1));
 
-                var file = NewFile("log.csv");
+                var file = Terminal.NewFile("log.csv");
                 terminal.ChooseFile(Terminal.Field<SaveFileDialog>(cs, "saveFileDialogLogEntries"), file);
                 Click(cs, "cmdSaveLogToFile");
                 Assert.True(Terminal.WaitFor(() => terminal.Messages.Count == 1));
@@ -274,7 +265,7 @@ namespace InterfacePlatineTerminal.Tests
                 terminal.Open();
                 var cs = terminal.OpenCsWindow();
                 ReadInfo(cs);
-                var file = NewFile("profile.cs3config");
+                var file = Terminal.NewFile("profile.cs3config");
                 terminal.ChooseFile(Terminal.Field<SaveFileDialog>(cs, "saveFileDialog1"), file);
                 Click(cs, "cmdSave");
                 Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Profile saved.")));

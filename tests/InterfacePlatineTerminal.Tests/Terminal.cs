@@ -70,6 +70,15 @@ namespace InterfacePlatineTerminal.Tests
             }
         }
 
+        /// <summary>
+        /// A file in a new, empty folder, so that the file dialog has nothing else to show.
+        /// </summary>
+        public static string NewFile(string name)
+        {
+            var folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString()));
+            return System.IO.Path.Combine(folder.FullName, name);
+        }
+
         public void ChooseFile(FileDialog dialog, string fileName)
         {
             dialog.InitialDirectory = System.IO.Path.GetDirectoryName(fileName);

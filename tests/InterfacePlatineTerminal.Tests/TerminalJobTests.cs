@@ -148,6 +148,21 @@ namespace InterfacePlatineTerminal.Tests
         }
 
         [Fact]
+        public void ExportLogWritesTheLogToAFile()
+        {
+            using (new TestDevice())
+            using (var terminal = new Terminal())
+            {
+                terminal.Open();
+                var file = Terminal.NewFile("log.txt");
+                terminal.ChooseFile(Terminal.Field<SaveFileDialog>(terminal.Form, "saveFileDialog1"), file);
+                terminal.Click("cmdExportLog");
+                Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Buffer exported to file.")));
+                Assert.Equal(terminal.Log, System.IO.File.ReadAllText(file));
+            }
+        }
+
+        [Fact]
         public void DisplayFilterHidesExcludedReplies()
         {
             using (new TestDevice())
