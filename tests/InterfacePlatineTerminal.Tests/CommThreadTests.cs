@@ -23,6 +23,13 @@ namespace InterfacePlatineTerminal.Tests
             {
                 using (var server = listener.AcceptTcpClient())
                 {
+                    // The reply follows the command, as on the wire: by then the thread has reset its buffer.
+                    var command = HybridProtocol.BuildGetModuleAddressCommand();
+                    thread.SendCommand(command);
+                    var sent = new byte[command.Length];
+                    for (int n = 0; n < sent.Length; )
+                        n += server.GetStream().Read(sent, n, sent.Length - n);
+                    Assert.Equal(command, sent);
                     // Address reply: the echoed command, address 1234, checksum over the frame.
                     var good = new byte[] { 0x2A, 0x07, 0x00, 0x00, 0x7A, 0x00, 0x12, 0x34, 0x00 };
                     good[8] = HybridProtocol.Checksum(good, 1, 7);

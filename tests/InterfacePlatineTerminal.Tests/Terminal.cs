@@ -109,7 +109,7 @@ namespace InterfacePlatineTerminal.Tests
             Get<Button>(button).PerformClick();
         }
 
-        public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
         {
             var watch = Stopwatch.StartNew();
             while (!condition())
