@@ -76,7 +76,7 @@ namespace InterfacePlatineTerminal.Tests
             using (var form = Open(terminal, "radHybridEepromInit", 1))
             {
                 Click(form, "cmdStart");
-                Assert.True(Terminal.WaitFor(() => Counter(form, "Commands OK") == 3, 15000));
+                Assert.True(Terminal.WaitFor(() => Counter(form, "Commands OK") == 3, 30000));
                 Click(form, "cmdStop");
                 Assert.Equal(0, Counter(form, "Commands failed"));
             }

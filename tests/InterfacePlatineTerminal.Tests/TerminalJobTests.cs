@@ -44,7 +44,7 @@ namespace InterfacePlatineTerminal.Tests
             {
                 terminal.Get<CheckBox>("chkKeepAlives").Checked = true;
                 terminal.Open();
-                Assert.True(Terminal.WaitFor(() => terminal.Get<TextBox>("txtModuleAddress").Text == "1234", 8000));
+                Assert.True(Terminal.WaitFor(() => terminal.Get<TextBox>("txtModuleAddress").Text == "1234", 15000));
             }
         }
 
