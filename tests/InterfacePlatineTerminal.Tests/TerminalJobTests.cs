@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using OBRELIA.Obdario.Hybrid;
+using OBRELIA.Util.Logging;
 using Xunit;
 
 namespace InterfacePlatineTerminal.Tests
@@ -102,16 +103,11 @@ namespace InterfacePlatineTerminal.Tests
                 Assert.True(Terminal.WaitFor(() => terminal.Log.Contains("Crash Signle set!")));
 
                 terminal.Click("cmdClearCrash");
-                var transponder = "CF " + LogHelperHex(MEKConverter.ConvertTransponderToTrData(4711, false, true));
+                var transponder = "CF " + LogHelper.BytesToHexString(MEKConverter.ConvertTransponderToTrData(4711, false, true));
                 Assert.True(Terminal.WaitFor(() => terminal.Log.Contains("< ClearCrash 2A 0C 12 34 " + transponder)));
                 terminal.Click("cmdGetHybridStatus");
                 Assert.True(Terminal.WaitFor(() => terminal.Get<TextBox>("txtHybridStatus").Text.Contains("No crash")));
             }
-        }
-
-        static string LogHelperHex(byte[] bytes)
-        {
-            return BitConverter.ToString(bytes).Replace("-", " ");
         }
 
         [Fact]
@@ -207,6 +203,9 @@ namespace InterfacePlatineTerminal.Tests
                     Assert.True(Terminal.WaitFor(listener.Pending));
                     using (var module = listener.AcceptTcpClient())
                     {
+                        // The reply follows the command, as on the wire.
+                        terminal.Click("cmdSendGetModuleAddress");
+                        Assert.True(Terminal.WaitFor(() => module.Available >= 6));
                         var reply = new byte[] { 0x2A, 0x07, 0x00, 0x00, 0x7A, 0x8B, 0x12, 0x34, 0x00 };
                         module.GetStream().Write(reply, 0, reply.Length);
                         Assert.True(Terminal.WaitFor(() => terminal.Log.Contains("Previous message has wrong checksum")));

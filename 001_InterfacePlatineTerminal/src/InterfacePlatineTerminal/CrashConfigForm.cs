@@ -904,7 +904,7 @@ namespace InterfacePlatineTerminal
 
 		/// <summary>
 		/// Builds SetPara1 for the current profile. Active-dependent flags are sent only for active
-		/// channels. ADD_TO_Q and ADD_TO_P are sent even when the axis is inactive.
+		/// channels. AddToSum and ForMaxTeach are sent even when the axis is inactive.
 		/// </summary>
 		private string BuildConfigString()
 		{
@@ -951,8 +951,8 @@ namespace InterfacePlatineTerminal
 			if (chkAddZToMax.Checked) zFlags |= ChannelFlags.ForMaxTeach;
 
 			var mFlags = (ChannelFlags)0;
-			// Any channel ANDed with Mic sends Mic as ACTIVE|AND_MIC and ignores Mic's own Vib
-			// box. Mic's AND_VIB alone does not force Vib on.
+			// Any channel ANDed with Mic sends Mic as Active|AndMic and ignores Mic's own Vib
+			// box. Mic's AndVib alone does not force Vib on.
 			if (chkSumAndMic.Checked || chkXAndMic.Checked || chkYAndMic.Checked || chkZAndMic.Checked)
 			{
 				mFlags |= ChannelFlags.Active | ChannelFlags.AndMic;
