@@ -49,6 +49,20 @@ namespace InterfacePlatineTerminal.Tests
         }
 
         [Fact]
+        public void AFailedInitShowsItsMessageAndDoesNotStart()
+        {
+            using (new TestDevice(echo: false))
+            using (var terminal = new Terminal())
+            using (var form = Open(terminal, "radReadEEPROM"))
+            {
+                Click(form, "cmdStart");
+                Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Could not init test. Hybrid connected?")));
+                Assert.True(FormTests.Find<Button>(form, "cmdStart").Enabled);
+                Assert.False(FormTests.Find<Button>(form, "cmdStop").Enabled);
+            }
+        }
+
+        [Fact]
         public void ReadingTheCs3LogWorksWithAndWithoutEcho()
         {
             foreach (var echo in new[] { true, false })

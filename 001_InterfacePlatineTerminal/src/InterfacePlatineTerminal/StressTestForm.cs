@@ -73,12 +73,12 @@ namespace InterfacePlatineTerminal
             // Null means unlimited. The numeric field allows 1 to 999999.
             this.maxIterations = this.radUnlimitedRepeats.Checked ? (int?)null : (int)this.numMaxRepeats.Value;
 
-            // These modes cast the connection to HybridConnection. If init fails with IOException,
-            // the test does not start.
+            // These modes cast the connection to HybridConnection. If init fails with IOException
+            // or the library's ObdarioIOException, the test does not start.
             if (this.mode == TestMode.ReadEEPROM || this.mode == TestMode.WlanOnOffCrashRemote)
             {
                 try { ((HybridConnection)this.connection).ObdarioInit(); }
-                catch (IOException)
+                catch (Exception ex) when (ex is IOException || ex is ObdarioIOException)
                 {
                     MessageBox.Show("Could not init test. Hybrid connected?");
                     return;
