@@ -259,12 +259,15 @@ namespace InterfacePlatineTerminal.Tests
         [Fact]
         public void ASavedProfileLoadsBackAndAFileOfAnotherShapeIsRefused()
         {
-            using (DeviceWithProfile())
+            using (var device = DeviceWithProfile())
             using (var terminal = new Terminal())
             {
+                device.Device.Cs3.Handle("CheckCrashSignal;");
                 terminal.Open();
                 var cs = terminal.OpenCsWindow();
                 ReadInfo(cs);
+                var lastMaxSum = Get<TextBox>(cs, "txtSumLastMax").Text;
+                Assert.NotEqual("0", lastMaxSum);
                 var file = Terminal.NewFile("profile.cs3config");
                 terminal.ChooseFile(Terminal.Field<SaveFileDialog>(cs, "saveFileDialog1"), file);
                 Click(cs, "cmdSave");
@@ -272,11 +275,14 @@ namespace InterfacePlatineTerminal.Tests
 
                 Get<TextBox>(cs, "txtXQ").Text = "5";
                 Get<NumericUpDown>(cs, "numXClass1").Value = 0;
+                Get<TextBox>(cs, "txtSumLastMax").Text = "0";
                 terminal.ChooseFile(Terminal.Field<OpenFileDialog>(cs, "openFileDialog1"), file);
                 Click(cs, "cmdLoad");
                 Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Einstellungen geladen")));
                 Assert.Equal("100", Get<TextBox>(cs, "txtXQ").Text);
                 Assert.Equal(20, Get<NumericUpDown>(cs, "numXClass1").Value);
+                Assert.Equal("120", Get<Label>(cs, "lblXS1").Text);
+                Assert.Equal(lastMaxSum, Get<TextBox>(cs, "txtSumLastMax").Text);
 
                 File.WriteAllLines(file, new[] { "P:1;", "SetText:P:1;TEXT:x;" });
                 terminal.ChooseFile(Terminal.Field<OpenFileDialog>(cs, "openFileDialog1"), file);

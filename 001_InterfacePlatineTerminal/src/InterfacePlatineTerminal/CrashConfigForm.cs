@@ -1061,6 +1061,7 @@ namespace InterfacePlatineTerminal
 		/// The format indices put TT at {3} and BT at {4}, matching the argument order below. Every
 		/// parsed box must hold a number first, otherwise int.Parse throws. The module time is
 		/// parsed with the current culture, the same culture that wrote it.
+		/// LMS is written as the square that the device sends and SetGetInfoResponse reads.
 		/// </summary>
 		private string BuildGetInfoString()
 		{
@@ -1070,7 +1071,7 @@ namespace InterfacePlatineTerminal
 				(int)(DateTime.Parse(txtModuleTime.Text) - new DateTime(2000, 1, 1)).TotalSeconds, 
 				(int)TimeSpan.Parse(txtTeachdauer.Text).TotalSeconds,
 				(int)TimeSpan.Parse(txtBetriebsstunden.Text).TotalSeconds,
-				int.Parse(txtSumLastMax.Text), int.Parse(txtXLastMax.Text), int.Parse(txtYLastMax.Text), int.Parse(txtZLastMax.Text), int.Parse(txtMicLastMax.Text), int.Parse(txtVibLastMax.Text), int.Parse(txtFehlercode.Text)
+				(int)Math.Pow(int.Parse(txtSumLastMax.Text), 2), int.Parse(txtXLastMax.Text), int.Parse(txtYLastMax.Text), int.Parse(txtZLastMax.Text), int.Parse(txtMicLastMax.Text), int.Parse(txtVibLastMax.Text), int.Parse(txtFehlercode.Text)
 			);
 		}
 
@@ -1104,6 +1105,7 @@ namespace InterfacePlatineTerminal
 					SetTeachText(savedProfile[2]);
 					SetConfigString(savedProfile[3]);
 					SetProfileString(savedProfile[4]);
+					UpdateView(this, null);
 					MessageBox.Show("Einstellungen geladen");
 				}
 				else
