@@ -8,7 +8,6 @@ namespace OBRELIA.Obdario.CrashRemote
     /// </summary>
     public class Cs3Para1
     {
-        public int Profile { get; set; }
         public ChannelFlags Sum { get; set; }
         public ChannelFlags X { get; set; }
         public ChannelFlags Y { get; set; }
@@ -27,7 +26,6 @@ namespace OBRELIA.Obdario.CrashRemote
             {
                 switch (field.Key)
                 {
-                    case "P": para1.Profile = int.Parse(field.Value); break;
                     case "S": para1.Sum = (ChannelFlags)(byte)Cs3Protocol.ParseHex(field.Value); break;
                     case "X": para1.X = (ChannelFlags)(byte)Cs3Protocol.ParseHex(field.Value); break;
                     case "Y": para1.Y = (ChannelFlags)(byte)Cs3Protocol.ParseHex(field.Value); break;

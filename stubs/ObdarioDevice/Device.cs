@@ -23,9 +23,6 @@ namespace ObdarioDevice
         byte crashAndLed;
         byte battery;
         bool repairMode;
-        byte leds;
-        byte[] offlineTimer = new byte[3];
-        byte[] dmTimes = new byte[12];
         TimeSpan clockOffset = TimeSpan.Zero;
         long usageTime, effUsageTime;
         byte[] eventsTimer = new byte[12];
@@ -200,10 +197,10 @@ namespace ObdarioDevice
             {
                 case MEKCommand.GetVersion: body = new[] { HybridType, HybridVersion }; break;
                 case MEKCommand.GetModuleAddress: body = new[] { (byte)(Address >> 8), (byte)Address }; break;
-                case MEKCommand.SpecialFunction: leds = p[0]; break;
+                case MEKCommand.SpecialFunction: break;
                 case MEKCommand.SetStatusAddress: statusAddress = p[0]; break;
                 case MEKCommand.ModuleReset: break;
-                case MEKCommand.SetOfflineTimer: offlineTimer = p; break;
+                case MEKCommand.SetOfflineTimer: break;
                 case MEKCommand.GetModuleStatus: body = StatusBlock().Take(total - command.Length - 1).ToArray(); break;
                 case MEKCommand.SetRelaisAnsLed:
                     status = p[0];
@@ -264,7 +261,7 @@ namespace ObdarioDevice
                         WriteFlashLogEntry(p);
                     }
                     break;
-                case MEKCommand.WriteDmTime: dmTimes = p; break;
+                case MEKCommand.WriteDmTime: break;
                 case MEKCommand.ReadUsageTime: body = Duration(usageTime); break;
                 case MEKCommand.WriteUsageTime: usageTime = MEKConverter.ParseDuration(p, 0, 5); break;
                 case MEKCommand.ReadEffUsageTime: body = Duration(effUsageTime); break;
