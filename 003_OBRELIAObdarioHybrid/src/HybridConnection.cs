@@ -1229,14 +1229,20 @@ namespace OBRELIA.Obdario.Hybrid
                 // User has to ensure that only one module is connected
                 ProgramModuleAddress(0xFFAE);
             }
-            // Built after any address change, so the temporary address is used when the change
-            // applies.
-            byte[] command = HybridProtocol.BuildSetBtrCommand(ModuleAddress, newValue);
-            SendRawCommand(command);
-            if (needHack)
+            try
             {
-                // Use original
-                ProgramModuleAddress(originalAddress);
+                // Built after any address change, so the temporary address is used when the change
+                // applies.
+                byte[] command = HybridProtocol.BuildSetBtrCommand(ModuleAddress, newValue);
+                SendRawCommand(command);
+            }
+            finally
+            {
+                if (needHack)
+                {
+                    // Use original, also when the command failed
+                    ProgramModuleAddress(originalAddress);
+                }
             }
         }
 
@@ -1259,12 +1265,18 @@ namespace OBRELIA.Obdario.Hybrid
                 // User has to ensure that only one module is connected
                 ProgramModuleAddress(0xFFAE);
             }
-            byte[] command = HybridProtocol.BuildSetEffectiveBtrCommand(ModuleAddress, newValue);
-            SendRawCommand(command);
-            if (needHack)
+            try
             {
-                // Use original
-                ProgramModuleAddress(originalAddress);
+                byte[] command = HybridProtocol.BuildSetEffectiveBtrCommand(ModuleAddress, newValue);
+                SendRawCommand(command);
+            }
+            finally
+            {
+                if (needHack)
+                {
+                    // Use original, also when the command failed
+                    ProgramModuleAddress(originalAddress);
+                }
             }
         }
 

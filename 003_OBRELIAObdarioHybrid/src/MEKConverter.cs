@@ -177,10 +177,10 @@ namespace OBRELIA.Obdario.Hybrid {
 		/// Big-endian, unlike the little-endian durations.
 		/// </summary>
 		public static void WriteIntBytes(int value, byte[] buffer, int offset) {
-			buffer[offset++] = (byte)(value / 0x1000000 % 0x100);
-			buffer[offset++] = (byte)(value / 0x10000 % 0x100);
-			buffer[offset++] = (byte)(value / 0x100 % 0x100);
-			buffer[offset] = (byte)(value % 0x100);
+			buffer[offset++] = (byte)(value >> 24);
+			buffer[offset++] = (byte)(value >> 16);
+			buffer[offset++] = (byte)(value >> 8);
+			buffer[offset] = (byte)value;
 		}
 	}
 }

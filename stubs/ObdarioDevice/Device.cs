@@ -17,6 +17,8 @@ namespace ObdarioDevice
         public byte HybridType = 70;
         public byte HybridVersion = 0x20;
         public bool Echo = true;
+        /// <summary>A command the device takes in but does not answer, as a module that misses it.</summary>
+        public MEKCommand? Unanswered;
 
         byte status = (byte)(StatusBits.NotCrash | StatusBits.NotSeat | StatusBits.LedGreen);
         byte statusAddress;
@@ -187,6 +189,7 @@ namespace ObdarioDevice
                 return;
             }
             var cmd = (MEKCommand)command[4];
+            if (cmd == Unanswered) return;
             var p = command.Skip(5).Take(command.Length - 6).ToArray();
             // The answer fills the frame to the length byte + 2 (HybridConnection's WriteDmTime
             // workaround: one byte less for length byte 18).

@@ -134,6 +134,9 @@ namespace InterfacePlatineTerminal.Tests
                 var master = new MekmMasterEntry { MekmDbId = 77, UpdateNr = 3, UpdateTimestamp = expires };
                 connection.WriteMekmMaster(master);
                 Assert.Equal(master, connection.ReadMekmMaster());
+                master.MekmDbId = -2;
+                connection.WriteMekmMaster(master);
+                Assert.Equal(master, connection.ReadMekmMaster());
             }
         }
 
@@ -220,6 +223,13 @@ namespace InterfacePlatineTerminal.Tests
                     Assert.Equal(0x1234u, connection.ModuleAddress);
                     Assert.Equal(0x1234, device.Device.Address);
                     Assert.Equal(4242, connection.ReadBtrCount());
+
+                    // A write that the module does not answer still moves it back to its own address.
+                    device.Device.Unanswered = MEKCommand.WriteEffUsageTime;
+                    connection.ReadTimeout = 300;
+                    Assert.ThrowsAny<ObdarioIOException>(() => connection.WriteEffBtrCount(1));
+                    Assert.Equal(0x1234, device.Device.Address);
+                    Assert.Equal(0x1234u, connection.ModuleAddress);
                 }
             }
         }
