@@ -493,6 +493,9 @@ namespace OBRELIA.Obdario.CrashRemote
         /// </summary>
         public void UnselectController()
         {
+            if (SerialPort == null)
+                throw new InvalidOperationException("No access to serial port");
+
             log.Debug("Unselect Controller");
 
             // Mirrors selection: DTR high asks to leave service mode and is released only after
