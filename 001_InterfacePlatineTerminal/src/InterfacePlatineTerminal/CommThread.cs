@@ -32,6 +32,11 @@ namespace InterfacePlatineTerminal
         protected Timer timeoutTimer;
         protected byte[] inBuffer = new byte[512];
         protected int inBufferPos = 0;
+        /// <summary>
+        /// Guards inBuffer and inBufferPos between the receive path and the timeout timer. It is
+        /// a fixed object because ParsePacket swaps inBuffer.
+        /// </summary>
+        protected readonly object inBufferLock = new object();
 
         public uint ModuleAddress { get; set; }
         public byte ModuleVersion { get; set; }
@@ -144,9 +149,9 @@ namespace InterfacePlatineTerminal
 
         void timTimeout_Timer(object state)
         {
-            // Lock on inBuffer guards inBufferPos against the receive path; because ParsePacket
-            // swaps inBuffer, callers locking on it may end up locking different objects.
-            lock (inBuffer)
+            // The same lock as the receive path, so the buffer is not cleared while a read is
+            // being parsed.
+            lock (inBufferLock)
             {
                 // Fires on a thread-pool thread; only reports and clears, so a frame still
                 // arriving after the timeout is lost and its tail shows up as misaligned data.

@@ -79,7 +79,7 @@ namespace InterfacePlatineTerminal
 
 		void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
 		{
-			lock (inBuffer)
+			lock (inBufferLock)
 			{
 				// Data aborts timeout
 				timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);

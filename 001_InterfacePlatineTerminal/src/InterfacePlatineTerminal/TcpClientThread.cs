@@ -62,35 +62,38 @@ namespace InterfacePlatineTerminal
 			{
 				while (true)
 				{
-					// Polls DataAvailable so the thread never blocks in Read and stays
-					// interruptible.
-					if (tcpClient.GetStream().DataAvailable)
+					// Polls the socket, which is readable when data has arrived or the remote side
+					// has closed, so the thread never blocks in Read and stays interruptible.
+					if (tcpClient.Client.Poll(0, SelectMode.SelectRead))
 					{
-						// Data abort timeout
-						timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
-						// Reads up to 256 bytes at inBufferPos, so the buffer needs 256 free bytes
-						// past that position.
-						int bytesRead = br.Read(inBuffer, inBufferPos, 256);
-						inBufferPos += bytesRead;
-						// A zero-byte read after data was signalled means the remote side closed
-						// the connection.
-						if (bytesRead > 0)
+						lock (inBufferLock)
 						{
-							bool found;
-							do
+							// Data abort timeout
+							timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
+							// Reads up to 256 bytes at inBufferPos, so the buffer needs 256 free bytes
+							// past that position.
+							int bytesRead = br.Read(inBuffer, inBufferPos, 256);
+							inBufferPos += bytesRead;
+							// A zero-byte read on a readable socket means the remote side closed the
+							// connection.
+							if (bytesRead > 0)
 							{
-								found = ParsePacket();
-							} while (found);
-							if (inBufferPos > 0)
-							{
-								// Data ongoing - start timeout timer
-								timeoutTimer.Change(1000, 0);
+								bool found;
+								do
+								{
+									found = ParsePacket();
+								} while (found);
+								if (inBufferPos > 0)
+								{
+									// Data ongoing - start timeout timer
+									timeoutTimer.Change(1000, 0);
+								}
 							}
-						}
-						else
-						{
-							// Connection closed
-							break;
+							else
+							{
+								// Connection closed
+								break;
+							}
 						}
 					}
 					// The sleep is where Interrupt takes effect and ends the loop through the
