@@ -104,6 +104,10 @@ namespace InterfacePlatineTerminal.Tests
                 Get<NumericUpDown>(cs, "numYClass2").Value = 33;
                 Get<TextBox>(cs, "txtYQ").Text = "77";
                 Get<TextBox>(cs, "txtTeachBeschreibung").Text = "Written text";
+                // Mic AND Vib locks Vib's own box as forced on, and so it is sent.
+                Get<CheckBox>(cs, "chkXAndVib").Checked = false;
+                Get<CheckBox>(cs, "chkMicAndVib").Checked = true;
+                Get<CheckBox>(cs, "chkVibActive").Checked = false;
                 Click(cs, "cmdWriteAll");
                 Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Ok. [Para2 P1 set]")));
 
@@ -115,6 +119,7 @@ namespace InterfacePlatineTerminal.Tests
                 Assert.Equal(33, Get<NumericUpDown>(cs, "numYClass2").Value);
                 Assert.Equal("77", Get<TextBox>(cs, "txtYQ").Text);
                 Assert.Equal("Written_text", Get<TextBox>(cs, "txtTeachBeschreibung").Text);
+                Assert.True(Get<CheckBox>(cs, "chkVibActive").Checked);
             }
         }
 
@@ -203,7 +208,8 @@ namespace InterfacePlatineTerminal.Tests
                 var to = Get<DateTimePicker>(cs, "dateReadLogTo");
                 from.Value = DateTime.Now.AddDays(1);
                 Click(cs, "cmdReadLog");
-                Assert.True(Terminal.WaitFor(() => terminal.Log.Contains("no Logbook data")));
+                Assert.True(Terminal.WaitFor(() => terminal.Messages.Count == 3));
+                Assert.Equal("Error: [no Logbook data !]", terminal.Messages[2]);
                 Assert.Empty(list.Items);
 
                 var oldFrom = from.Value;
@@ -265,10 +271,17 @@ namespace InterfacePlatineTerminal.Tests
                 device.Device.Cs3.Handle("CheckCrashSignal;");
                 terminal.Open();
                 var cs = terminal.OpenCsWindow();
+                // Before a read the info boxes are empty: nothing is saved.
+                var file = Terminal.NewFile("profile.cs3config");
+                terminal.ChooseFile(Terminal.Field<SaveFileDialog>(cs, "saveFileDialog1"), file);
+                Click(cs, "cmdSave");
+                Assert.True(Terminal.WaitFor(() => terminal.Messages.Count == 1));
+                Assert.StartsWith("Error: ", terminal.Messages[0]);
+                Assert.False(File.Exists(file));
+
                 ReadInfo(cs);
                 var lastMaxSum = Get<TextBox>(cs, "txtSumLastMax").Text;
                 Assert.NotEqual("0", lastMaxSum);
-                var file = Terminal.NewFile("profile.cs3config");
                 terminal.ChooseFile(Terminal.Field<SaveFileDialog>(cs, "saveFileDialog1"), file);
                 Click(cs, "cmdSave");
                 Assert.True(Terminal.WaitFor(() => terminal.Messages.Contains("Profile saved.")));

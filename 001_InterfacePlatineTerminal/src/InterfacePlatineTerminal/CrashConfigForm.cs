@@ -318,9 +318,11 @@ namespace InterfacePlatineTerminal
 							}
 							else if (text.StartsWith("Err:"))
 							{
-								// Only WaitingForResponse reports an error and returns to Idle. In
-								// the WriteAll and TeachOff states an Err reply keeps the state.
-								if (currentScript == RunningScript.WaitingForResponse)
+								// An Err reply ends a step chain that waits for an OK, or a log
+								// read, and reports the error; its later steps are not run.
+								if (currentScript == RunningScript.WaitingForResponse || currentScript == RunningScript.WriteAll1
+									|| currentScript == RunningScript.WriteAll2 || currentScript == RunningScript.TeachOff
+									|| currentScript == RunningScript.ReadLog)
 								{
 									currentScript = RunningScript.Idle;
 									MessageBox.Show(Properties.Resources.Error + ": " + text.Substring(4));
@@ -861,7 +863,8 @@ namespace InterfacePlatineTerminal
 				txtSumQ.Text = "0";
 			}
 
-			// Calculate the crash criteria limits
+			// Calculate the crash criteria limits. Each channel has its own try, so a Q box that
+			// holds no number leaves only its own thresholds as they were.
 			try
 			{
 				lblSumQ.Text = txtSumQ.Text;
@@ -871,22 +874,34 @@ namespace InterfacePlatineTerminal
 				lblSumS1.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass1.Value + 100) / 100).ToString();
 				lblSumS2.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass2.Value + 100) / 100).ToString();
 				lblSumS3.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass3.Value + 100) / 100).ToString();
-
+			}
+			catch (FormatException) { }
+			try
+			{
 				lblXQ.Text = txtXQ.Text;
 				lblXS1.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass1.Value + 100) / 100).ToString();
 				lblXS2.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass2.Value + 100) / 100).ToString();
 				lblXS3.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass3.Value + 100) / 100).ToString();
-
+			}
+			catch (FormatException) { }
+			try
+			{
 				lblYQ.Text = txtYQ.Text;
 				lblYS1.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass1.Value + 100) / 100).ToString();
 				lblYS2.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass2.Value + 100) / 100).ToString();
 				lblYS3.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass3.Value + 100) / 100).ToString();
-
+			}
+			catch (FormatException) { }
+			try
+			{
 				lblZQ.Text = txtZQ.Text;
 				lblZS1.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass1.Value + 100) / 100).ToString();
 				lblZS2.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass2.Value + 100) / 100).ToString();
 				lblZS3.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass3.Value + 100) / 100).ToString();
-
+			}
+			catch (FormatException) { }
+			try
+			{
 				lblMicQ.Text = txtMicQ.Text;
 				lblMicS1.Text = Math.Round((decimal)int.Parse(txtMicQ.Text) * (numMicClass1.Value + 100) / 100).ToString();
 				lblMicS2.Text = Math.Round((decimal)int.Parse(txtMicQ.Text) * (numMicClass2.Value + 100) / 100).ToString();
@@ -952,7 +967,7 @@ namespace InterfacePlatineTerminal
 
 			var mFlags = (ChannelFlags)0;
 			// Any channel ANDed with Mic sends Mic as Active|AndMic and ignores Mic's own Vib
-			// box. Mic's AndVib alone does not force Vib on.
+			// box. Mic's AndVib box forces Vib on like the channels' boxes, as the view shows.
 			if (chkSumAndMic.Checked || chkXAndMic.Checked || chkYAndMic.Checked || chkZAndMic.Checked)
 			{
 				mFlags |= ChannelFlags.Active | ChannelFlags.AndMic;
@@ -964,7 +979,7 @@ namespace InterfacePlatineTerminal
 			}
 
 			var vFlags = (ChannelFlags)0;
-			if (chkSumAndVib.Checked || chkXAndVib.Checked || chkYAndVib.Checked || chkZAndVib.Checked)
+			if (chkSumAndVib.Checked || chkXAndVib.Checked || chkYAndVib.Checked || chkZAndVib.Checked || chkMicAndVib.Checked)
 			{
 				vFlags |= ChannelFlags.Active | ChannelFlags.AndVib;
 			}
@@ -1041,15 +1056,24 @@ namespace InterfacePlatineTerminal
 			{
 				var file = saveFileDialog1.FileName;
 				// cmdLoad reads these five lines back by position, so the order here and there
-				// must match.
-				string[] profile = new string[]
+				// must match. Boxes that hold no number yet, as before any read, save nothing.
+				string[] profile;
+				try
 				{
-					BuildModuleInfoString(),
-					BuildGetInfoString(),
-					BuildTeachText(),
-					BuildConfigString(),
-					BuildProfileString()
-				};
+					profile = new string[]
+					{
+						BuildModuleInfoString(),
+						BuildGetInfoString(),
+						BuildTeachText(),
+						BuildConfigString(),
+						BuildProfileString()
+					};
+				}
+				catch (FormatException ex)
+				{
+					MessageBox.Show(Properties.Resources.Error + ": " + ex.Message);
+					return;
+				}
 
 				File.WriteAllLines(file, profile);
 
