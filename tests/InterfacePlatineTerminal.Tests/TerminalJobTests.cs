@@ -25,6 +25,20 @@ namespace InterfacePlatineTerminal.Tests
         }
 
         [Fact]
+        public void StopBitsOneAndAHalfAreSavedAndRestoredAtTheNextStart()
+        {
+            using (var terminal = new Terminal())
+            {
+                terminal.Get<RadioButton>("radSerial").Checked = true;
+                terminal.Get<ComboBox>("cboStopBits").Text = "1,5";
+                terminal.Click("cmdOpenClose");
+                Assert.True(Terminal.WaitFor(() => terminal.Get<Button>("cmdOpenClose").Text == "Open"));
+            }
+            using (var terminal = new Terminal())
+                Assert.Equal("1,5", terminal.Get<ComboBox>("cboStopBits").Text);
+        }
+
+        [Fact]
         public void GetModuleAddressFillsTheAddressBox()
         {
             using (var device = new TestDevice())

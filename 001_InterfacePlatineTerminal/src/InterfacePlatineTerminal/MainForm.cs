@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 using System.IO;
@@ -48,17 +49,14 @@ namespace InterfacePlatineTerminal
         /// </summary>
         private void Start()
         {
-            // only change back Keep Alive checkbox when we are completely disconnected
-            chkKeepAlives.Enabled = false;
-
             if (commThread == null)
             {
                 if (radSerial.Checked)
                 {
                     Settings.Default.ComPort = cboComPorts.Text;
-                    // Parsing the stop bits as a decimal depends on the current culture; "1,5"
-                    // only parses where the comma is the decimal separator.
-                    Settings.Default.StopBits = Decimal.Parse(cboStopBits.Text);
+                    // The stop bits are parsed with the comma as decimal separator, as the list
+                    // writes "1,5", whatever the current culture.
+                    Settings.Default.StopBits = Decimal.Parse(cboStopBits.Text, CultureInfo.GetCultureInfo("de-DE"));
                     Settings.Default.Baudrate = Int32.Parse(cboBaud.Text);
                     var sb = GetStopBits();
                     commThread = new SerialThread
@@ -87,6 +85,9 @@ namespace InterfacePlatineTerminal
                 commThread.Debug += commThread_Debug;
                 commThread.Start();
             }
+
+            // only change back Keep Alive checkbox when we are completely disconnected
+            chkKeepAlives.Enabled = false;
 
             cmdOpenClose.Text = "Close";
 
@@ -262,14 +263,15 @@ namespace InterfacePlatineTerminal
                         break;
                     case MEKCommand.ReadEEProm7Byte:
                         cmdDesc = sb.ToString();
-                        // Bytes 5 and 6 both zero are taken as a valid crash record; the seven
-                        // bytes from offset 8 are then handed to the waiting clear-crash thread
-                        // through the volatile field.
-                        if (e.Message[5] == 0 && e.Message[6] == 0)
+                        // Bytes 5 and 6 both zero in a reply with a valid checksum are taken as a
+                        // valid crash record; the seven bytes from offset 8 are then handed, once
+                        // filled, to the waiting clear-crash thread through the volatile field.
+                        if (e.ChecksumValid && e.Message[5] == 0 && e.Message[6] == 0)
                         {
                             // valid crash transponder => forward for deletion
-                            deleteCrashTransponder = new byte[7];
-                            Array.Copy(e.Message, 8, deleteCrashTransponder, 0, 7);
+                            var transponder = new byte[7];
+                            Array.Copy(e.Message, 8, transponder, 0, 7);
+                            deleteCrashTransponder = transponder;
                         }
                         break;
                     case MEKCommand.IfCommand:
@@ -454,7 +456,7 @@ namespace InterfacePlatineTerminal
             // Load saved settings settings
             txtHostname.Text = Settings.Default.LastIP;
             cboBaud.Text = Settings.Default.Baudrate.ToString();
-            cboStopBits.Text = Settings.Default.StopBits.ToString();
+            cboStopBits.Text = Settings.Default.StopBits.ToString(CultureInfo.GetCultureInfo("de-DE"));
             cboComPorts.Text = Settings.Default.ComPort;
         }
 
@@ -495,8 +497,10 @@ namespace InterfacePlatineTerminal
         {
             if (commThread != null)
             {
-                // Unhooked before stopping so that the thread's finish event does not invoke onto
-                // a form that is closing.
+                // Unhooked before stopping so that the thread's packets, text and finish event do
+                // not invoke onto a form that is closing.
+                commThread.PacketReceived -= commThread_PacketReceived;
+                commThread.AsciiReceived -= commThread_ASCIIReceived;
                 commThread.Debug -= commThread_Debug;
                 commThread.ThreadFinished -= commThread_ThreadFinished;
                 this.Stop();
@@ -581,10 +585,9 @@ namespace InterfacePlatineTerminal
                     Thread.Sleep(100);
                     if (deleteCrashTransponder != null)
                     {
-                        // Runs off the GUI thread, so Send and its logging go through
-                        // ExecuteThreadSafe; ModuleAddress still reads txtModuleAddress from this
-                        // worker thread.
-                        Send(HybridProtocol.BuildClearCrashCommand(ModuleAddress, deleteCrashTransponder));
+                        // Runs off the GUI thread, so the command is built and sent on the GUI
+                        // thread, which owns txtModuleAddress, commThread and the log.
+                        Invoke(new MethodInvoker(() => Send(HybridProtocol.BuildClearCrashCommand(ModuleAddress, deleteCrashTransponder))));
                         break;
                     }
                 }
@@ -644,7 +647,16 @@ namespace InterfacePlatineTerminal
             else
             {
                 Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                client.Connect(txtHostname.Text, 10001);
+                try
+                {
+                    client.Connect(txtHostname.Text, 10001);
+                }
+                catch (Exception)
+                {
+                    // A socket that could not connect is released here, not left to the caller.
+                    client.Dispose();
+                    throw;
+                }
                 return new IoControllerConnection(client);
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -47,10 +48,6 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 
         void Start()
         {
-            // The keep-alive option is locked while connected and is released again in
-            // commThread_ThreadFinished.
-            chkKeepAlives.Enabled = false;
-
             // If a connection thread already exists, no new one is created. Only the button text
             // and keep-alive timer are updated.
             if (_commThread == null)
@@ -58,7 +55,9 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                 if (radSerial.Checked)
                 {
                     Properties.Settings.Default.ComPort = cboComPorts.Text;
-                    Properties.Settings.Default.StopBits = decimal.Parse(cboStopBits.Text);
+                    // The list writes one and a half as "1,5", so the comma is the decimal
+                    // separator here and when the setting is shown again, whatever the culture.
+                    Properties.Settings.Default.StopBits = decimal.Parse(cboStopBits.Text, CultureInfo.GetCultureInfo("de-DE"));
                     Properties.Settings.Default.Baudrate = int.Parse(cboBaud.Text);
 
                     StopBits stopBits = GetStopBits();
@@ -89,6 +88,10 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                 _commThread.Debug += commThread_Debug;
                 _commThread.Start();
             }
+
+            // The keep-alive option is locked while connected and is released again in
+            // commThread_ThreadFinished. A start that fails before that leaves it free.
+            chkKeepAlives.Enabled = false;
 
             cmdOpenClose.Text = "Close";
 
@@ -273,12 +276,14 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                     break;
                 case MEKCommand.ReadEEProm7Byte:
                     cmdDesc = sb.ToString();
-                    // The seven bytes at offsets 8 to 14 are kept. The reply must therefore be at
+                    // The seven bytes at offsets 8 to 14 of a reply with a valid checksum are kept,
+                    // and handed to the worker only once filled. The reply must therefore be at
                     // least 15 bytes long.
-                    if (e.Message[5]==0 && e.Message[6]==0)
+                    if (e.ChecksumValid && e.Message[5]==0 && e.Message[6]==0)
                     { // is it a read of the hybrid module's transponder?
-                        _deleteCrashTransponder = new byte[7];
-                        Array.Copy(e.Message, 8, _deleteCrashTransponder, 0, 7);
+                        var transponder = new byte[7];
+                        Array.Copy(e.Message, 8, transponder, 0, 7);
+                        _deleteCrashTransponder = transponder;
                     }
                     break;
                 case MEKCommand.IfCommand:
@@ -468,7 +473,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 
             txtHostname.Text = Properties.Settings.Default.LastIP;
             cboBaud.Text = Properties.Settings.Default.Baudrate.ToString();
-            cboStopBits.Text = Properties.Settings.Default.StopBits.ToString();
+            cboStopBits.Text = Properties.Settings.Default.StopBits.ToString(CultureInfo.GetCultureInfo("de-DE"));
             cboComPorts.Text = Properties.Settings.Default.ComPort;
         }
 
@@ -514,13 +519,15 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
         }
 
         /// <summary>
-        /// Detaching these handlers before stopping keeps the finishing thread from marshalling log
-        /// and state updates into a form that is closing.
+        /// Detaching these handlers before stopping keeps the finishing thread from marshalling
+        /// packets, text, log and state updates into a form that is closing.
         /// </summary>
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (_commThread != null)
             {
+                _commThread.PacketReceived -= commThread_PacketReceived;
+                _commThread.AsciiReceived -= commThread_ASCIIReceived;
                 _commThread.Debug -= commThread_Debug;
                 _commThread.ThreadFinished -= commThread_ThreadFinished;
                 Stop();
@@ -631,8 +638,12 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                     Thread.Sleep(100);
                     if (_deleteCrashTransponder != null)
                     {
-                        byte[] clear = HybridProtocol.BuildClearCrashCommand(ModuleAddress, _deleteCrashTransponder);
-                        Send(clear);
+                        // Built and sent on the UI thread, which owns the address box and the log.
+                        Invoke(new MethodInvoker(() =>
+                        {
+                            byte[] clear = HybridProtocol.BuildClearCrashCommand(ModuleAddress, _deleteCrashTransponder);
+                            Send(clear);
+                        }));
                         break;
                     }
                 }
@@ -681,7 +692,16 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             else
             {
                 var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                socket.Connect(txtHostname.Text,10001);
+                try
+                {
+                    socket.Connect(txtHostname.Text,10001);
+                }
+                catch (Exception)
+                {
+                    // A socket that could not connect is released here, not left to the caller.
+                    socket.Dispose();
+                    throw;
+                }
                 return new IoControllerConnection(socket);
             }
         }
