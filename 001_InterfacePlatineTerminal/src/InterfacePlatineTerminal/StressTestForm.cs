@@ -74,12 +74,15 @@ namespace InterfacePlatineTerminal
             this.maxIterations = this.radUnlimitedRepeats.Checked ? (int?)null : (int)this.numMaxRepeats.Value;
 
             // These modes cast the connection to HybridConnection. If init fails with IOException
-            // or the library's ObdarioIOException, the test does not start.
+            // or the library's ObdarioIOException, the connection is closed and the test does not
+            // start.
             if (this.mode == TestMode.ReadEEPROM || this.mode == TestMode.WlanOnOffCrashRemote)
             {
                 try { ((HybridConnection)this.connection).ObdarioInit(); }
                 catch (Exception ex) when (ex is IOException || ex is ObdarioIOException)
                 {
+                    this.connection.Dispose();
+                    this.connection = null;
                     MessageBox.Show("Could not init test. Hybrid connected?");
                     return;
                 }
