@@ -69,7 +69,6 @@ namespace OBRELIA.Obdario.Hybrid {
 					result.EkStatus = byte.Parse(value, System.Globalization.NumberStyles.HexNumber);
 				} else {
 					log.WarnFormat("Unknown ACC status key: {0}", key);
-					continue;
 				}
 			}
 

@@ -26,9 +26,8 @@ namespace OBRELIA.Obdario.Hybrid {
 			return (HybridType == 68 && HybridVersion >= 89) || HybridType >= 69;
 		}
 		public bool SupportsTwoRelaisCommands() {
-			// 0x45 is 69, so every type from 69 up qualifies. For type 68, versions 128 and above
-			// are excluded.
-			return (HybridType == 68 && HybridVersion >= 96 && HybridVersion < 128) || HybridType >= 0x45;
+			// Every type from 69 up qualifies. For type 68, versions 128 and above are excluded.
+			return (HybridType == 68 && HybridVersion >= 96 && HybridVersion < 128) || HybridType >= 69;
 		}
 		/// <summary>
 		/// Checks if this device version supports the DMTime commands.
@@ -38,9 +37,9 @@ namespace OBRELIA.Obdario.Hybrid {
 			return (HybridType == 68 && HybridVersion >= 52) || HybridType >= 69;
 		}
 		public bool NeedsSpecialVersionForSetBtr() {
-			// For type 70, 0x10 means versions up to 16 inclusive. SupportsF10Commands begins at
-			// 16, so version 16 matches both.
-			return (HybridType == 68 && HybridVersion >= 82 && HybridVersion < 128) || HybridType == 69 || (HybridType == 70 && HybridVersion <= 0x10);
+			// For type 70, versions up to 16 inclusive. SupportsF10Commands begins at 16, so
+			// version 16 matches both.
+			return (HybridType == 68 && HybridVersion >= 82 && HybridVersion < 128) || HybridType == 69 || (HybridType == 70 && HybridVersion <= 16);
 		}
 		public bool UsesLargeMemory() {
 			return HybridType >= 69;

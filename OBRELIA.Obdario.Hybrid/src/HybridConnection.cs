@@ -90,7 +90,7 @@ namespace OBRELIA.Obdario.Hybrid
                     // exchange, the exchange fails and the combine is retried.
                     handler = moduleLost;
                     EventHandler newHandler = (EventHandler)Delegate.Combine(handler, value);
-                    if (handler == System.Threading.Interlocked.CompareExchange(ref moduleLost, newHandler, handler))
+                    if (handler == Interlocked.CompareExchange(ref moduleLost, newHandler, handler))
                         break;
                 }
                 while (true);
@@ -103,7 +103,7 @@ namespace OBRELIA.Obdario.Hybrid
                     // Same compare-and-retry scheme as add.
                     handler = moduleLost;
                     EventHandler newHandler = (EventHandler)Delegate.Remove(handler, value);
-                    if (handler == System.Threading.Interlocked.CompareExchange(ref moduleLost, newHandler, handler))
+                    if (handler == Interlocked.CompareExchange(ref moduleLost, newHandler, handler))
                         break;
                 }
                 while (true);
@@ -609,8 +609,8 @@ namespace OBRELIA.Obdario.Hybrid
                             log.DebugFormat("Read {0}", LogHelper.BytesToHexString(response, 0, bytesRead));
                         }
                     }
-                    if (bytesRead >= responseLength) { }
-                    else continue;
+                    if (bytesRead < responseLength)
+                        continue;
 
                     // Next Response expected
                     // Check if start byte is correct
@@ -1102,7 +1102,7 @@ namespace OBRELIA.Obdario.Hybrid
             // The module sent a time that could not be parsed.
             if (time == null)
                 throw new FormatException("Hybrid time");
-            return (DateTime) time;
+            return time.Value;
         }
 
         public long ReadClockTimeDiff(DateTime? comparisonTime = null)
@@ -1132,11 +1132,11 @@ namespace OBRELIA.Obdario.Hybrid
         {
             // Transponder -1 with reserved byte 255 marks the end of the list. The write date goes
             // into the expiration field.
-            const int tansponderNr = -1;
+            const int transponderNr = -1;
             const bool redLED = false;
             const bool relais = false;
             const byte reservedByte = 255;
-            WriteEEPromData12ByteTransponder(cellNr, tansponderNr, redLED, relais, reservedByte, writeDate);
+            WriteEEPromData12ByteTransponder(cellNr, transponderNr, redLED, relais, reservedByte, writeDate);
         }
 
         public void WriteMekmMaster(MekmMasterEntry entry)
@@ -1284,7 +1284,7 @@ namespace OBRELIA.Obdario.Hybrid
         {
 
             byte[] response = SendRawCommand(HybridProtocol.BuildReadEffBtrCountCommand(ModuleAddress));
-            return (long) MEKConverter.ParseDuration(response, 6, 5);
+            return MEKConverter.ParseDuration(response, 6, 5);
         }
 
         public MemoryPartition ReadMemoryPartiton()

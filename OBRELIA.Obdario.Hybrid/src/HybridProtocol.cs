@@ -14,19 +14,19 @@ namespace OBRELIA.Obdario.Hybrid {
 			if (lengthByte == 0) throw new ArgumentOutOfRangeException("lengthByte");
 			if (payload == null) payload = new byte[0];
 
-			byte[] key = new byte[5 + payload.Length + 1];
+			byte[] frame = new byte[5 + payload.Length + 1];
 
-			key[0] = 0x2A; //STX
-			key[1] = lengthByte;
-			key[2] = (byte)(moduleAddress / 0x100);
-			key[3] = (byte)(moduleAddress % 0x100);
-			key[4] = (byte)command;
-			payload.CopyTo(key, 5);
+			frame[0] = 0x2A; //STX
+			frame[1] = lengthByte;
+			frame[2] = (byte)(moduleAddress / 0x100);
+			frame[3] = (byte)(moduleAddress % 0x100);
+			frame[4] = (byte)command;
+			payload.CopyTo(frame, 5);
 			// The checksum covers the bytes from the length byte through the last payload byte,
 			// and excludes the start byte.
-			key[key.Length - 1] = Checksum(key, 1, key.Length - 2);
+			frame[frame.Length - 1] = Checksum(frame, 1, frame.Length - 2);
 
-			return key;
+			return frame;
 		}
 
 		public static byte Checksum(byte[] buff, int firstByte, int lastByte) {
@@ -241,9 +241,8 @@ namespace OBRELIA.Obdario.Hybrid {
 		}
 
 		public static byte[] BuildSetStatusAddressCommand(uint moduleAddress, DataOutputFormat dof) {
-			byte dofB = (byte)dof;
 			return CreateCommand(MEKCommand.SetStatusAddress, 6, moduleAddress, new byte[] {
-				dofB
+				(byte)dof
 			});
 		}
 		/// <summary>
@@ -281,7 +280,7 @@ namespace OBRELIA.Obdario.Hybrid {
 			toSend[1] = moduleVersion;
 			return CreateCommand(MEKCommand.EraseFlash, 8, moduleAddress, toSend);
 		}
-		public static byte[] BuildWriteMaintenanceTimerCommand(uint ModuleAddress, MaintenanceTimerType timer, long warningDuration, long alarmDuration, long dueDuration) {
+		public static byte[] BuildWriteMaintenanceTimerCommand(uint moduleAddress, MaintenanceTimerType timer, long warningDuration, long alarmDuration, long dueDuration) {
 			// The Time timer stores timestamps, not durations; it has its own DateTime overload.
 			if (timer == MaintenanceTimerType.Time) throw new ArgumentOutOfRangeException("timer time must not be used with this function");
 			// One timer-type byte, then three 5-byte durations at offsets 1, 6 and 11.
@@ -290,21 +289,21 @@ namespace OBRELIA.Obdario.Hybrid {
 			MEKConverter.ConvertDurationToEKM(warningDuration, data, 1, 5);
 			MEKConverter.ConvertDurationToEKM(alarmDuration, data, 6, 5);
 			MEKConverter.ConvertDurationToEKM(dueDuration, data, 11, 5);
-			return CreateCommand(MEKCommand.WriteMaintenanceTimer, 21, ModuleAddress, data);
+			return CreateCommand(MEKCommand.WriteMaintenanceTimer, 21, moduleAddress, data);
 		}
-		public static byte[] BuildWriteMaintenanceTimerCommand(uint ModuleAddress, MaintenanceTimerType timer, DateTime warningTime, DateTime alarmTime, DateTime dueTime) {
+		public static byte[] BuildWriteMaintenanceTimerCommand(uint moduleAddress, MaintenanceTimerType timer, DateTime warningTime, DateTime alarmTime, DateTime dueTime) {
 			// Three 4-byte timestamps at offsets 1, 5 and 9; bytes 13-15 stay zero.
 			byte[] data = new byte[16];
 			data[0] = (byte)timer;
 			MEKConverter.ConvertTimeToEKM(warningTime, data, 1);
 			MEKConverter.ConvertTimeToEKM(alarmTime, data, 5);
 			MEKConverter.ConvertTimeToEKM(dueTime, data, 9);
-			return CreateCommand(MEKCommand.WriteMaintenanceTimer, 21, ModuleAddress, data);
+			return CreateCommand(MEKCommand.WriteMaintenanceTimer, 21, moduleAddress, data);
 		}
-		public static byte[] BuildReadMaintenanceTimerCommand(uint ModuleAddress, MaintenanceTimerType timer) {
+		public static byte[] BuildReadMaintenanceTimerCommand(uint moduleAddress, MaintenanceTimerType timer) {
 			byte[] data = new byte[1];
 			data[0] = (byte)timer;
-			return CreateCommand(MEKCommand.ReadMaintenanceTimer, 22, ModuleAddress, data);
+			return CreateCommand(MEKCommand.ReadMaintenanceTimer, 22, moduleAddress, data);
 		}
 	}
 }

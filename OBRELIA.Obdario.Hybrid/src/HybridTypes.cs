@@ -103,7 +103,7 @@ namespace OBRELIA.Obdario.Hybrid {
 		/// Original comment:  Bit 6	Status Open
 		/// changed to negated
 		/// </remarks>
-        public bool IsCrash { get { return ( (byte)this.RawStatus & 0x40 ) == 0; } }
+        public bool IsCrash { get { return ( this.RawStatus & StatusBits.NotCrash ) == 0; } }
 		
 		/// <summary>
         /// Logged on if true
@@ -112,7 +112,7 @@ namespace OBRELIA.Obdario.Hybrid {
 		/// <summary>
         /// seated if true
         /// </summary>
-		public bool IsSeated { get { return ( (byte)this.RawStatus & 0x20 ) == 0; } }
+		public bool IsSeated { get { return ( this.RawStatus & StatusBits.NotSeat ) == 0; } }
         /// <summary>
         /// power on if true
         /// </summary>
@@ -137,7 +137,7 @@ namespace OBRELIA.Obdario.Hybrid {
             // example, a 23-byte response gives 16 payload bytes. At least 9 bytes are needed,
             // because payload bytes 0 and 1 are always read.
             this.RawData = new byte[response.Length - 7];
-            System.Array.Copy(response, 6, RawData, 0, response.Length - 6 - 1);
+            Array.Copy(response, 6, RawData, 0, response.Length - 6 - 1);
             this.ModuleStatus = new ModuleStatus(RawData[0]);
             this.StatusAddress = RawData[1];
             // With only 2 payload bytes, CrashAndLedStatus keeps the enum's zero value.
@@ -147,8 +147,8 @@ namespace OBRELIA.Obdario.Hybrid {
             // The extra fields are decoded only for a payload of exactly 16 bytes. Otherwise the
             // nullable ones stay null and RepairMode stays false.
             if ( RawData.Length == 16 ) {
-                this.ModuleType = (byte)RawData[3];
-                this.ModuleVersion = (byte)RawData[4];
+                this.ModuleType = RawData[3];
+                this.ModuleVersion = RawData[4];
                 // Only bit 0 of this byte carries the repair mode.
                 this.RepairMode = ( RawData[5] & 0x01 ) > 0;
                 this.D6Data = RawData[6];
@@ -586,7 +586,7 @@ namespace OBRELIA.Obdario.Hybrid {
                 maxUserAddr = maxTrAddr;
                 break;
             default:
-                throw new System.NotImplementedException("Unknown hybrid type");
+                throw new NotImplementedException("Unknown hybrid type");
             }
             var part = new MemoryPartition() {
                 UpperTransponderBound = maxTrAddr,

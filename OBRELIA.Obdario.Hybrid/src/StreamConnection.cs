@@ -259,7 +259,7 @@ namespace OBRELIA.Obdario.Hybrid
         public void WriteByte(byte input)
         {
             byte[] buffer = new byte[1];  
-            buffer[0] = (byte)input;
+            buffer[0] = input;
             this.Write(buffer, 0, 1);
         }
 

@@ -1,7 +1,4 @@
 using System;
-using System.Net.Sockets;
-using OBRELIA.Util.Logging;
-using log4net;
 
 namespace OBRELIA.Obdario.Hybrid
 {
