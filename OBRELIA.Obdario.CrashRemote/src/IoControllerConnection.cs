@@ -102,7 +102,7 @@ namespace OBRELIA.Obdario.CrashRemote
             var bdata = Encoding.ASCII.GetBytes(data);
             var passThruData = new byte[bdata.Length + 3];
             passThruData[0] = (byte)targetDevice;
-            passThruData[1] = (byte)0;
+            passThruData[1] = 0;
             passThruData[2] = requestId;
             Array.Copy(bdata, 0, passThruData, 3, bdata.Length);
 
@@ -240,11 +240,11 @@ namespace OBRELIA.Obdario.CrashRemote
             // once, the last one wins.
             foreach (var kvp in resp2.Split(';'))
             {
-                var tmp = kvp.Split(':');
-                if (tmp.Length > 1)
+                var parts = kvp.Split(':');
+                if (parts.Length > 1)
                 {
-                    string key = tmp[0];
-                    string val = tmp[1];
+                    string key = parts[0];
+                    string val = parts[1];
 
                     switch (key)
                     {
@@ -258,11 +258,8 @@ namespace OBRELIA.Obdario.CrashRemote
             if (teach == null)
                 throw new FormatException("Format error (Teach text): " + resp2);
 
-            var resp3 = ReadDetachedIfResponse();
-            var para1 = Cs3Para1.Parse(resp3);
-
-            string tempResp = ReadDetachedIfResponse();
-            Cs3Para2 para2 = Cs3Para2.Parse(tempResp);
+            var para1 = Cs3Para1.Parse(ReadDetachedIfResponse());
+            var para2 = Cs3Para2.Parse(ReadDetachedIfResponse());
 
             return new Cs3Profile() { ModuleIdLine = resp, TeachText = teach, Para1 = para1, Para2 = para2};
         }
@@ -278,7 +275,7 @@ namespace OBRELIA.Obdario.CrashRemote
         /// <returns>
         /// Null if logbook not configured or no logbook entries available.
         /// </returns>
-        public Cs3LogEntryResponse? Cs3ReadLogEntries(DateTime fromDate, DateTime toDate, int maxEntriesToRead)
+        public Cs3LogEntryResponse Cs3ReadLogEntries(DateTime fromDate, DateTime toDate, int maxEntriesToRead)
         {
             var resp = SendRawIfCommandWithDetachedResponse(
                     IfEndpoints.Cs3, /* destination */
