@@ -25,7 +25,7 @@ namespace InterfacePlatineTerminal
 
     abstract class CommThread
     {
-        private ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+        private ASCIIEncoding encoding = new ASCIIEncoding();
         private Thread workThread = null;
         private Queue<byte[]> commandQueue = new Queue<byte[]>();
 
@@ -191,7 +191,7 @@ namespace InterfacePlatineTerminal
                 {
                     handler(this, new AsciiReceivedEventArgs()
                     {
-                        Data = System.Text.Encoding.UTF8.GetString(inBuffer, 0, inBufferPos)
+                        Data = Encoding.UTF8.GetString(inBuffer, 0, inBufferPos)
                     });
                 }
                 inBufferPos = 0;
@@ -226,17 +226,17 @@ namespace InterfacePlatineTerminal
 
             /* Extract request from in buffer */
             byte[] message = new byte[requestLength];
-            System.Array.Copy(inBuffer, message, requestLength);
+            Array.Copy(inBuffer, message, requestLength);
 
             /* Shift buffer */
             byte[] newBuffer = new byte[inBuffer.Length];
-            System.Array.Copy(inBuffer, requestLength, newBuffer, 0, inBuffer.Length - requestLength);
+            Array.Copy(inBuffer, requestLength, newBuffer, 0, inBuffer.Length - requestLength);
             inBufferPos -= requestLength;
             inBuffer = newBuffer;
 
             /* Compute checksum */
             byte[] body = new byte[requestLength - 1];
-            System.Array.Copy(message, body, requestLength - 1);
+            Array.Copy(message, body, requestLength - 1);
 
             /* Check checksum */
             var checksum = HybridProtocol.Checksum(body, 1, requestLength - 2);
@@ -259,12 +259,12 @@ namespace InterfacePlatineTerminal
             return (inBufferPos > 0);
         }
 
-        protected void ReportDebug(string format, params object[] arg0)
+        protected void ReportDebug(string format, params object[] args)
         {
             var handler = Debug;
             if (handler != null)
             {
-                handler(this, new DebugEventArgs() { Message = string.Format(format, arg0) });
+                handler(this, new DebugEventArgs() { Message = string.Format(format, args) });
             }
         }
     }

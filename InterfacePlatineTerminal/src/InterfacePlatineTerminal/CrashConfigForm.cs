@@ -535,8 +535,7 @@ namespace InterfacePlatineTerminal
 					// ends the read.
 					if (num > 0)
 					{
-						string cmdStr = string.Format("ReadLog:Cmd:NEXT;");
-						SendCs3Command(cmdStr);
+						SendCs3Command("ReadLog:Cmd:NEXT;");
 					}
 					else
 					{
@@ -871,41 +870,41 @@ namespace InterfacePlatineTerminal
 				// Each threshold is Q scaled by (100 + class offset) percent. For example Q 200
 				// with class 25 gives 250, and class -100 gives 0. ∑ keeps fractions, so Q 3 with
 				// class 50 shows 4.5. The axes round half to even, so the same numbers show 4.
-				lblSumS1.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass1.Value + 100) / 100).ToString();
-				lblSumS2.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass2.Value + 100) / 100).ToString();
-				lblSumS3.Text = ((decimal)int.Parse(txtSumQ.Text) * (numSClass3.Value + 100) / 100).ToString();
+				lblSumS1.Text = (int.Parse(txtSumQ.Text) * (numSClass1.Value + 100) / 100).ToString();
+				lblSumS2.Text = (int.Parse(txtSumQ.Text) * (numSClass2.Value + 100) / 100).ToString();
+				lblSumS3.Text = (int.Parse(txtSumQ.Text) * (numSClass3.Value + 100) / 100).ToString();
 			}
 			catch (FormatException) { }
 			try
 			{
 				lblXQ.Text = txtXQ.Text;
-				lblXS1.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass1.Value + 100) / 100).ToString();
-				lblXS2.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass2.Value + 100) / 100).ToString();
-				lblXS3.Text = Math.Round((decimal)int.Parse(txtXQ.Text) * (numXClass3.Value + 100) / 100).ToString();
+				lblXS1.Text = Math.Round(int.Parse(txtXQ.Text) * (numXClass1.Value + 100) / 100).ToString();
+				lblXS2.Text = Math.Round(int.Parse(txtXQ.Text) * (numXClass2.Value + 100) / 100).ToString();
+				lblXS3.Text = Math.Round(int.Parse(txtXQ.Text) * (numXClass3.Value + 100) / 100).ToString();
 			}
 			catch (FormatException) { }
 			try
 			{
 				lblYQ.Text = txtYQ.Text;
-				lblYS1.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass1.Value + 100) / 100).ToString();
-				lblYS2.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass2.Value + 100) / 100).ToString();
-				lblYS3.Text = Math.Round((decimal)int.Parse(txtYQ.Text) * (numYClass3.Value + 100) / 100).ToString();
+				lblYS1.Text = Math.Round(int.Parse(txtYQ.Text) * (numYClass1.Value + 100) / 100).ToString();
+				lblYS2.Text = Math.Round(int.Parse(txtYQ.Text) * (numYClass2.Value + 100) / 100).ToString();
+				lblYS3.Text = Math.Round(int.Parse(txtYQ.Text) * (numYClass3.Value + 100) / 100).ToString();
 			}
 			catch (FormatException) { }
 			try
 			{
 				lblZQ.Text = txtZQ.Text;
-				lblZS1.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass1.Value + 100) / 100).ToString();
-				lblZS2.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass2.Value + 100) / 100).ToString();
-				lblZS3.Text = Math.Round((decimal)int.Parse(txtZQ.Text) * (numZClass3.Value + 100) / 100).ToString();
+				lblZS1.Text = Math.Round(int.Parse(txtZQ.Text) * (numZClass1.Value + 100) / 100).ToString();
+				lblZS2.Text = Math.Round(int.Parse(txtZQ.Text) * (numZClass2.Value + 100) / 100).ToString();
+				lblZS3.Text = Math.Round(int.Parse(txtZQ.Text) * (numZClass3.Value + 100) / 100).ToString();
 			}
 			catch (FormatException) { }
 			try
 			{
 				lblMicQ.Text = txtMicQ.Text;
-				lblMicS1.Text = Math.Round((decimal)int.Parse(txtMicQ.Text) * (numMicClass1.Value + 100) / 100).ToString();
-				lblMicS2.Text = Math.Round((decimal)int.Parse(txtMicQ.Text) * (numMicClass2.Value + 100) / 100).ToString();
-				lblMicS3.Text = Math.Round((decimal)int.Parse(txtMicQ.Text) * (numMicClass3.Value + 100) / 100).ToString();
+				lblMicS1.Text = Math.Round(int.Parse(txtMicQ.Text) * (numMicClass1.Value + 100) / 100).ToString();
+				lblMicS2.Text = Math.Round(int.Parse(txtMicQ.Text) * (numMicClass2.Value + 100) / 100).ToString();
+				lblMicS3.Text = Math.Round(int.Parse(txtMicQ.Text) * (numMicClass3.Value + 100) / 100).ToString();
 			}
 			catch (FormatException) { }
 		}
@@ -1190,9 +1189,7 @@ namespace InterfacePlatineTerminal
 				EventTimeReadyDelay = int.Parse(txtEventTimeReadyDelay.Text)
 			};
 
-			string cmdStr = para2.CreateString(currentProfileNumber);
-
-			return cmdStr;
+			return para2.CreateString(currentProfileNumber);
 		}
 
 		private void cmdSaveToFlash_Click(object sender, EventArgs e)
@@ -1219,9 +1216,9 @@ namespace InterfacePlatineTerminal
 			DateTime to = dateReadLogTo.Value;
 			int maxEntries = (int)numLogEntryCount.Value;
 
-			// Index 0 is not used. ':' in the date format follows the culture's time separator.
-			// For example 2000-01-01 is sent as "00:00:00-01.01.2000".
-			string cmdStr = string.Format("ReadLog:Cmd:RUNX;Max:{1};From:{2:HH:mm:ss-dd.MM.yyyy};To:{3:HH:mm:ss-dd.MM.yyyy};", 0, maxEntries, from, to);
+			// ':' in the date format follows the culture's time separator. For example 2000-01-01
+			// is sent as "00:00:00-01.01.2000".
+			string cmdStr = string.Format("ReadLog:Cmd:RUNX;Max:{0};From:{1:HH:mm:ss-dd.MM.yyyy};To:{2:HH:mm:ss-dd.MM.yyyy};", maxEntries, from, to);
 
 			SendCs3Command(cmdStr);
 		}
@@ -1229,7 +1226,6 @@ namespace InterfacePlatineTerminal
 		private void cmdSendText_Click(object sender, EventArgs e)
 		{
 			string cmdStr = BuildTeachText();
-			var bytes = Cs3Protocol.CreateIfPayload(IfEndpoints.Cs3, (byte)ASICommand.BeschreibungsString, cmdStr);
 			SendCs3Command(cmdStr);
 		}
 
@@ -1279,8 +1275,7 @@ namespace InterfacePlatineTerminal
 			if (result == DialogResult.Yes)
 			{
 				currentScript = RunningScript.WaitingForResponse;
-				string cmdStr = "ClrLogBook;";
-				SendCs3Command(cmdStr);
+				SendCs3Command("ClrLogBook;");
 			}
 		}
 
@@ -1294,8 +1289,7 @@ namespace InterfacePlatineTerminal
 
 		private void cmdRefreshInfo_Click(object sender, EventArgs e)
 		{
-			string cmdStr = "GetModulData;";
-			SendCs3Command(cmdStr);
+			SendCs3Command("GetModulData;");
 		}
 
 		private void cmdClearLogEntries_Click(object sender, EventArgs e)

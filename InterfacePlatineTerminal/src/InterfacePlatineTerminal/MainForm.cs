@@ -58,12 +58,12 @@ namespace InterfacePlatineTerminal
                     // writes "1,5", whatever the current culture.
                     Settings.Default.StopBits = Decimal.Parse(cboStopBits.Text, CultureInfo.GetCultureInfo("de-DE"));
                     Settings.Default.Baudrate = Int32.Parse(cboBaud.Text);
-                    var sb = GetStopBits();
+                    var stopBits = GetStopBits();
                     commThread = new SerialThread
                     {
                         PortName = cboComPorts.Text,
                         BaudRate = Int32.Parse(cboBaud.Text),
-                        StopBits = sb
+                        StopBits = stopBits
                     };
                 }
                 else if (radTCP.Checked)
@@ -99,24 +99,24 @@ namespace InterfacePlatineTerminal
 
         private StopBits GetStopBits()
         {
-            StopBits sb;
+            StopBits stopBits;
             switch (cboStopBits.Text)
             {
                 case "1":
-                    sb = StopBits.One;
+                    stopBits = StopBits.One;
                     break;
                 case "2":
-                    sb = StopBits.Two;
+                    stopBits = StopBits.Two;
                     break;
                 // The comma form matches the entry text in the stop-bit list; any other text
                 // throws, both here and when a connection is configured.
                 case "1,5":
-                    sb = StopBits.OnePointFive;
+                    stopBits = StopBits.OnePointFive;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("Unknown stop bit count");
             }
-            return sb;
+            return stopBits;
         }
 
         void commThread_Debug(object sender, DebugEventArgs e)
@@ -168,7 +168,7 @@ namespace InterfacePlatineTerminal
                 foreach (char c in e.Data)
                 {
                     if (c < 32 && c != '\n' && c != '\r')
-                        sb.Append("[" + ((int)(c)) + "]");
+                        sb.Append("[" + (int)c + "]");
                     else
                         sb.Append(c);
                 }
@@ -238,9 +238,9 @@ namespace InterfacePlatineTerminal
                         }
                         break;
                     case MEKCommand.ReadClock:
-                        var tba = new byte[4];
-                        Array.Copy(e.Message, 6, tba, 0, 4);
-                        var time = MEKConverter.ParseEKMTime(tba, 0);
+                        var timeData = new byte[4];
+                        Array.Copy(e.Message, 6, timeData, 0, 4);
+                        var time = MEKConverter.ParseEKMTime(timeData, 0);
                         if (time.HasValue)
                             cmdDesc = time.Value.ToString();
                         else
@@ -348,9 +348,9 @@ namespace InterfacePlatineTerminal
 
             string origCmd = IfCommandToString(msg);
             // Reads the first of the two trailing status bytes; the last byte is not checked.
-            string bla = command[command.Length - 2] == 0 ? "OK" : "ERROR";
+            string result = command[command.Length - 2] == 0 ? "OK" : "ERROR";
 
-            return string.Format("{0} ({1})", origCmd, bla);
+            return string.Format("{0} ({1})", origCmd, result);
         }
 
         string IfResponseToString(byte[] command)
@@ -469,18 +469,18 @@ namespace InterfacePlatineTerminal
             });
         }
 
-        private void Log(String format, params object[] arg0)
+        private void Log(String format, params object[] args)
         {
-            ThreadSafeLog(string.Format(format, arg0));
+            ThreadSafeLog(string.Format(format, args));
         }
 
         /// <summary>
         /// Each line starts with a time stamp such as "14:03:07.250"; the new line is put before
         /// the text so that ASCII fragments can be appended to it later.
         /// </summary>
-        private void LogLine(String format, params object[] arg0)
+        private void LogLine(String format, params object[] args)
         {
-            ThreadSafeLog(Environment.NewLine + DateTime.Now.ToString(DATE_FORMAT) + " " + string.Format(format, arg0));
+            ThreadSafeLog(Environment.NewLine + DateTime.Now.ToString(DATE_FORMAT) + " " + string.Format(format, args));
             inAsciiLine = false;
         }
 

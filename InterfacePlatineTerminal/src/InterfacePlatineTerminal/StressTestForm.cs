@@ -73,12 +73,12 @@ namespace InterfacePlatineTerminal
             // Null means unlimited. The numeric field allows 1 to 999999.
             this.maxIterations = this.radUnlimitedRepeats.Checked ? (int?)null : (int)this.numMaxRepeats.Value;
 
-            // These modes cast the connection to HybridConnection. If init fails with IOException
+            // These modes init the connection as a Hybrid module. If init fails with IOException
             // or the library's ObdarioIOException, the connection is closed and the test does not
             // start.
             if (this.mode == TestMode.ReadEEPROM || this.mode == TestMode.WlanOnOffCrashRemote)
             {
-                try { ((HybridConnection)this.connection).ObdarioInit(); }
+                try { this.connection.ObdarioInit(); }
                 catch (Exception ex) when (ex is IOException || ex is ObdarioIOException)
                 {
                     this.connection.Dispose();
@@ -95,7 +95,7 @@ namespace InterfacePlatineTerminal
 
             // Disabling the options keeps the mode from changing while the thread runs.
             SetStartedState(true);
-            testThread = new System.Threading.Thread(new System.Threading.ThreadStart(TestThread));
+            testThread = new Thread(TestThread);
             testThread.Start();
         }
 
@@ -106,8 +106,8 @@ namespace InterfacePlatineTerminal
             lock (stateLock)
             {
                 this.numberOfIterations++;
-                this.numberOfCommandRetries += ((HybridConnection)this.connection).RetriesNeededForLastCommand;
-                this.lastDuration = ((HybridConnection)this.connection).DurationOfLastCommand;
+                this.numberOfCommandRetries += this.connection.RetriesNeededForLastCommand;
+                this.lastDuration = this.connection.DurationOfLastCommand;
                 this.commandsInInterval++;
             }
         }
@@ -124,7 +124,7 @@ namespace InterfacePlatineTerminal
                         case TestMode.ReadEEPROM:
                             // The upper bound is exclusive, so addresses run from 0 to 5454.
                             int addr = rand.Next(5455);
-                            ((HybridConnection)this.connection).ReadEEPromData12Byte(addr);
+                            this.connection.ReadEEPromData12Byte(addr);
                             AddCommandStats();
                             break;
                         case TestMode.ReadCs3Log:
@@ -143,11 +143,11 @@ namespace InterfacePlatineTerminal
                         case TestMode.WlanOnOffCrashRemote:
                             if (this.connection != null)
                             {
-                                ((HybridConnection)this.connection).GetModuleStatus();
+                                this.connection.GetModuleStatus();
                                 AddCommandStats();
                                 this.connection.Cs3ReadStatus();
                                 AddCommandStats();
-                                ((HybridConnection)this.connection).Dispose();
+                                this.connection.Dispose();
                                 this.connection = null;
                                 // Waits 7 seconds after closing before the next connect.
                                 Thread.Sleep(7000);
@@ -165,7 +165,7 @@ namespace InterfacePlatineTerminal
                                 break;
                             }
 
-                            ((HybridConnection)this.connection).ObdarioInit();
+                            this.connection.ObdarioInit();
 
                             AddCommandStats();
 
@@ -192,7 +192,7 @@ namespace InterfacePlatineTerminal
             // the limit.
             if (this.connection != null)
             {
-                ((HybridConnection)this.connection).Dispose();
+                this.connection.Dispose();
                 this.connection = null;
             }
         }

@@ -105,9 +105,9 @@ namespace InterfacePlatineTerminal
 			catch (ThreadInterruptedException)
 			{
 			}
-			catch (Exception Ex)
+			catch (Exception ex)
 			{
-				ReportDebug("Fatal Exception: {0}. Receiving stopped.", Ex.Message);
+				ReportDebug("Fatal Exception: {0}. Receiving stopped.", ex.Message);
 			}
 		}
 

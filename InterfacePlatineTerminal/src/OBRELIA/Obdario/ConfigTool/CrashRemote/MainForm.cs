@@ -11,18 +11,17 @@ using System.Windows.Forms;
 using InterfacePlatineTerminal;
 using OBRELIA.Obdario.CrashRemote;
 using OBRELIA.Obdario.Hybrid;
-using OBRELIA.Obdario.Hybrid.CommandSets;
 
 namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 {
-    public partial class MainForm : Form, InterfacePlatineTerminal.ICommandSender
+    public partial class MainForm : Form, ICommandSender
     {
         /// <summary>
         /// Log timestamps carry milliseconds so closely spaced packets can be told apart.
         /// </summary>
         private const string DateFormat = "HH:mm:ss.fff";
 
-        InterfacePlatineTerminal.CommThread _commThread;
+        CommThread _commThread;
         readonly ASCIIEncoding _encoding = new ASCIIEncoding();
         bool _inAsciiLine;
         LineFilter _lineFilter;
@@ -31,7 +30,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
         /// clear-crash worker thread, so reads must see the latest value.
         /// </summary>
         volatile byte[] _deleteCrashTransponder;
-        readonly InterfacePlatineTerminal.CrashConfigForm _crashConfigForm;
+        readonly CrashConfigForm _crashConfigForm;
         private readonly DisplayFilterEditForm _displayFilterEditForm;
         Thread _clearCrashThread;
 
@@ -39,7 +38,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
         {
             InitializeComponent();
             _lineFilter = new LineFilter();
-            _crashConfigForm = new InterfacePlatineTerminal.CrashConfigForm() {CommandSender = this};
+            _crashConfigForm = new CrashConfigForm() {CommandSender = this};
             _displayFilterEditForm = new DisplayFilterEditForm {Filter = _lineFilter};
             // The designer creates the keep-alive timer enabled. Stopping here keeps it off until
             // a connection is opened with keep-alives checked.
@@ -62,7 +61,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 
                     StopBits stopBits = GetStopBits();
 
-                    _commThread = new InterfacePlatineTerminal.SerialThread()
+                    _commThread = new SerialThread()
                     {
                         PortName = cboComPorts.Text,
                         BaudRate = int.Parse(cboBaud.Text),
@@ -72,8 +71,8 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
                 else if (radTCP.Checked)
                 {
                     Properties.Settings.Default.LastIP = txtHostname.Text;
-                    _commThread = new InterfacePlatineTerminal.TcpClientThread();
-                    ((InterfacePlatineTerminal.TcpClientThread) _commThread).HostName = txtHostname.Text;
+                    _commThread = new TcpClientThread();
+                    ((TcpClientThread) _commThread).HostName = txtHostname.Text;
                 }
                 Properties.Settings.Default.Save();
 
@@ -125,7 +124,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             return stopBits;
         }
 
-        void commThread_Debug(object sender, InterfacePlatineTerminal.DebugEventArgs e)
+        void commThread_Debug(object sender, DebugEventArgs e)
         {
             // Invoke blocks the communication thread until the UI thread has handled the event.
             if (InvokeRequired)
@@ -153,7 +152,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             timKeepAlive.Enabled = false;
         }
 
-        void commThread_ASCIIReceived(object sender, InterfacePlatineTerminal.AsciiReceivedEventArgs e)
+        void commThread_ASCIIReceived(object sender, AsciiReceivedEventArgs e)
         {
             if (InvokeRequired)
             {
@@ -191,7 +190,7 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             }
         }
 
-        void commThread_PacketReceived(object sender, InterfacePlatineTerminal.PacketReceivedEventArgs e)
+        void commThread_PacketReceived(object sender, PacketReceivedEventArgs e)
         {
             if (InvokeRequired)
             {
@@ -492,9 +491,9 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             ThreadSafeLog(text);
         }
 
-        void Log(string format, params object[] arg0)
+        void Log(string format, params object[] args)
         {
-            ThreadSafeLog(string.Format(format, arg0));
+            ThreadSafeLog(string.Format(format, args));
         }
 
         void LogLine(string text)
@@ -503,9 +502,9 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             _inAsciiLine = false;
         }
 
-        void LogLine(string format, params object[] arg0)
+        void LogLine(string format, params object[] args)
         {
-            ThreadSafeLog(Environment.NewLine + DateTime.Now.ToString(DateFormat) + " " + string.Format(format, arg0));
+            ThreadSafeLog(Environment.NewLine + DateTime.Now.ToString(DateFormat) + " " + string.Format(format, args));
             _inAsciiLine = false;
         }
 
@@ -557,17 +556,17 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
 
         private void chkDTR_CheckedChanged(object sender, EventArgs e)
         {
-            if (_commThread is InterfacePlatineTerminal.SerialThread)
+            if (_commThread is SerialThread)
             {
-                ((InterfacePlatineTerminal.SerialThread)_commThread).DtrEnable = chkDTR.Checked;
+                ((SerialThread)_commThread).DtrEnable = chkDTR.Checked;
             }
         }
 
         private void chkRTS_CheckedChanged(object sender, EventArgs e)
         {
-            if (_commThread is InterfacePlatineTerminal.SerialThread)
+            if (_commThread is SerialThread)
             {
-                ((InterfacePlatineTerminal.SerialThread)_commThread).RtsEnable = chkRTS.Checked;
+                ((SerialThread)_commThread).RtsEnable = chkRTS.Checked;
             }
         }
 
@@ -712,11 +711,10 @@ namespace OBRELIA.Obdario.ConfigTool.CrashRemote
             // through GetConfiguredConnection. A serial port can be held by only one handle at a
             // time.
             Stop();
-            using (var form = new InterfacePlatineTerminal.StressTestForm())
+            using (var form = new StressTestForm())
             {
                 form.MainForm = this;
                 form.ShowDialog();
-                form.Dispose();
             }
         }
 
