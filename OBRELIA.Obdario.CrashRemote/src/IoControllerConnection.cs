@@ -2,13 +2,11 @@ using OBRELIA.Obdario.Hybrid;
 using System;
 using System.IO;
 using System.IO.Ports;
-using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using OBRELIA.Util;
 using System.Reflection;
 using log4net;
-using System.Diagnostics;
 using System.Text;
 
 namespace OBRELIA.Obdario.CrashRemote

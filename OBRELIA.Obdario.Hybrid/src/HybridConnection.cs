@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using log4net;
 using System.Threading;
 using OBRELIA.Util.Logging;

@@ -1,5 +1,3 @@
-using CsvHelper;
-using OBRELIA.Obdario.ConfigTool.CrashRemote;
 using OBRELIA.Obdario.CrashRemote;
 using OBRELIA.Obdario.Hybrid;
 using OBRELIA.Obdario.Hybrid.CommandSets;
@@ -8,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Properties = OBRELIA.Obdario.ConfigTool.CrashRemote.Properties;

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
-using System.Linq;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -448,12 +446,12 @@ namespace InterfacePlatineTerminal
                 MessageBox.Show("Could not load predefined commands 'commands.txt'!");
             }
             // The title gets the product version of the running assembly.
-            var a = System.Reflection.Assembly.GetExecutingAssembly();
-            FileVersionInfo fv = FileVersionInfo.GetVersionInfo(a.Location);
+            var assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            FileVersionInfo fv = FileVersionInfo.GetVersionInfo(assembly.Location);
             string productVersion = fv.ProductVersion;
             this.Text += " - v" + productVersion;
 
-            // Load saved settings settings
+            // Load saved settings
             txtHostname.Text = Settings.Default.LastIP;
             cboBaud.Text = Settings.Default.Baudrate.ToString();
             cboStopBits.Text = Settings.Default.StopBits.ToString(CultureInfo.GetCultureInfo("de-DE"));
@@ -538,7 +536,7 @@ namespace InterfacePlatineTerminal
 
         private void cboCustomCommand_KeyDown(object sender, KeyEventArgs e)
         {
-            if ((Keys)e.KeyCode == Keys.Return)
+            if (e.KeyCode == Keys.Return)
             {
                 cmdSendIfCommand_Click(sender, new EventArgs());
             }
@@ -639,8 +637,8 @@ namespace InterfacePlatineTerminal
         {
             if (radSerial.Checked)
             {
-                var sb = GetStopBits();
-                var rs = new SerialPort(cboComPorts.Text, Int32.Parse(cboBaud.Text), Parity.None, 8, sb);
+                var stopBits = GetStopBits();
+                var rs = new SerialPort(cboComPorts.Text, Int32.Parse(cboBaud.Text), Parity.None, 8, stopBits);
                 rs.Open();
                 return new IoControllerConnection(rs);
             }

@@ -2,7 +2,6 @@ using OBRELIA.Obdario.CrashRemote;
 using OBRELIA.Obdario.Hybrid;
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
