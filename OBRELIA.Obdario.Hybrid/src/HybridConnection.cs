@@ -708,7 +708,7 @@ namespace OBRELIA.Obdario.Hybrid
             byte[] response = SendRawCommand(HybridProtocol.BuildGetModuleAddressCommand());
             // Big-endian: bytes 0x12, 0x34 give 0x1234 = 4660. The command carries no address,
             // which is how a different module is noticed.
-            return (uint)response[6] * 256 + (uint)response[7];
+            return (uint)response[6] * 256 + response[7];
         }
 
         private uint GetModuleAddressToHold()
@@ -718,7 +718,7 @@ namespace OBRELIA.Obdario.Hybrid
             // Sent as a hold command: no idle time reset, no timeout analysis, and retries spaced
             // by HoldCommandFrequency.
             response = SendRawCommand(HybridProtocol.BuildGetModuleAddressCommand(), false, true);
-            return (uint)response[6] * 256 + (uint)response[7];
+            return (uint)response[6] * 256 + response[7];
         }
 
         public void SetOfflineTimer(byte deadTime, byte pauseTime, byte relaisTime)
